@@ -1,0 +1,51 @@
+using LWO = LWLoader.ObjectFile;
+
+namespace LWLoader.XFile
+{
+
+
+internal sealed class MeshConverter : Converter
+{
+	private readonly LWO.MeshInfo Mesh;
+	private readonly XMeshInfo XMesh;
+	private readonly int LayerNo;
+
+	public MeshConverter(LWO.MeshInfo mesh, int layerNo)
+	{
+		Mesh = mesh;
+		LayerNo = layerNo;
+		XMesh = new XMeshInfo();
+
+		LWO.LayerInfo le = Mesh.LayerList[layerNo];
+		XVertexInfo[] vertexList = new XVertexInfo[le.PointList.Length];
+		for (int i = 0; i < le.PointList.Length; i++)
+		{
+			vertexList[i].Position = ToVector(le.PointList[i].Position);
+		}
+		XMesh.Vertices = vertexList;
+
+		System.Collections.ArrayList list = new System.Collections.ArrayList();
+		foreach (LWO.PolygonSetInfo ss in le.PolygonSetList)
+		{
+			foreach (LWO.PolygonInfo s in ss.PolygonList)
+			{
+				XPolygonInfo xpi = new XPolygonInfo();
+				xpi.IndexList = s.PointIndexList;
+				list.Add(xpi);
+			}
+		}
+
+		{
+			XSurfaceInfo surface = new XSurfaceInfo();
+			surface.PolygonList = (XPolygonInfo[])list.ToArray(typeof(XPolygonInfo));
+			XMesh.SurfaceList = new XSurfaceInfo[] {surface};
+		}
+	}
+
+	public XMeshInfo Result
+	{
+		get {return XMesh;}
+	}
+}
+
+}
