@@ -20,6 +20,8 @@ namespace LWLoader.SceneFile
 			CastShadow = 0x02,
 			/// <summary>レシーブシャドウ</summary>
 			ReceiveShadow = 0x04,
+			/// <summary>既定値 (全て)</summary>
+			Default = SelfShadow | CastShadow | ReceiveShadow,
 		}
 		/// <summary>影に関係のない光</summary>
 		public ItemIndex[] ExcludeLightList;

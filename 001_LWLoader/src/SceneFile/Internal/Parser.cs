@@ -241,9 +241,7 @@ namespace LWLoader.SceneFile.Internal {
 				}
 				return new VariableColor(0.0, 0.0, 0.0, list[0], list[1], list[2]);
 			} else {
-				// The constant form is also followed by one block. It is consumed here, so the
-				// main loop never dispatches it.
-				reader.ReadBlock();
+				// The constant form sits entirely on its own line and consumes nothing more.
 				return new VariableColor(Convert.ToDouble(tokens[1]), Convert.ToDouble(tokens[2]), Convert.ToDouble(tokens[3]));
 			}
 		}
@@ -779,7 +777,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Fog)]
 		public void FogType(string[] tokens) {
-			// do nothing
+			Fog.Type = (FogInfo.FogType)Convert.ToInt32(tokens[1]);
 		}
 		[BlockHanderAttribute(BlockHanderType.Fog)]
 		public void FogMinDist(string[] tokens, IBlockReader reader) {
