@@ -475,7 +475,7 @@ namespace LWLoader
 		}
         
 		/// <summary>
-		/// Bisection on the parameter t until the time curve at t equals time within 5e-323. Each
+		/// Bisection on the parameter t until the time curve at t equals time within 1e-4. Each
 		/// level halves [t0,t1] and recurses once. It finds the right t only if the time curve
 		/// rises over [0,1].
 		/// </summary>
@@ -485,7 +485,7 @@ namespace LWLoader
 			// Midpoint of the current bracket. t0 and t1 are narrowed through the ref parameters.
 			double t=t0+(t1-t0)*0.5; // bisect
 			ret=bezier(x0,x1,x2,x3,t);
-			if (Math.Abs(time-ret)>5e-323)
+			if (Math.Abs(time-ret)>1e-4)
 			{
 				if (ret>time)
 					t1=t;
@@ -783,8 +783,8 @@ namespace LWLoader
 		{
 			StaticValue=val;
 			// The envelope is copied, so later changes to the caller's EnvelopeInfo do not reach
-			// this value.
-			Envelope=envelope.Clone();
+			// this value. A null envelope stays null.
+			Envelope=envelope?.Clone();
 		}
 	}
 

@@ -476,6 +476,8 @@ namespace LWLoader
 		public RenderOutlineInfo RenderOutline = null;
 		/// <summary>頂点カラーマップ情報</summary>
 		public VertexColorMapInfo VertexColorMap = null;
+		/// <summary>ブロックリスト (ファイル順)</summary>
+		public BlockInfo[] BlockList;
 		/// <summary>レンダリングモード</summary>
 		public AlphaModeType AlphaMode = AlphaModeType.SurfaceOpacity;
 		/// <summary>アルファ定数(恒常的モードでのみ使用)</summary>

@@ -16,6 +16,8 @@ namespace LWLoader.ObjectFile
 		public TagInfo[] TagList;
 		/// <summary>エンベロープリスト</summary>
 		public IndexedEnvelopeInfo[] EnvelopeList;
+		/// <summary>クリップリスト</summary>
+		public ClipInfo[] ClipList;
 		/// <summary>説明</summary>
 		public string Description;
 	}

@@ -142,7 +142,7 @@ namespace LWLoader.ObjectFile.Internal
 
 					case("NEGA"):
 						ClipInfo.NegativeModifier nmod = new ClipInfo.NegativeModifier();
-						nmod.Enabled = end.Reader.ReadBoolean();
+						nmod.Enabled = end.Reader.ReadUInt16() != 0;
 						mod = nmod;
 						break;
 

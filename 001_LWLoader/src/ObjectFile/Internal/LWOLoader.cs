@@ -28,8 +28,8 @@ namespace LWLoader.ObjectFile.Internal
     }
 
 	/// <summary>
-	/// Collects the pieces of a mesh during loading; ToMeshInfo copies envelopes, layers, surfaces,
-	/// tags and description, leaving chunks and clips out.
+	/// Collects the pieces of a mesh during loading; ToMeshInfo copies envelopes, clips, layers,
+	/// surfaces, tags and description, leaving chunks out.
 	/// </summary>
 	internal sealed class MeshLoadInfo
 	{
@@ -45,6 +45,7 @@ namespace LWLoader.ObjectFile.Internal
 		{
 			MeshInfo info = new MeshInfo();
 			info.EnvelopeList = (IndexedEnvelopeInfo[])EnvelopeList.ToArray(typeof(IndexedEnvelopeInfo));
+			info.ClipList = (ClipInfo[])ClipList.ToArray(typeof(ClipInfo));
 			info.LayerList = (LayerInfo[])LayerList.ToArray(typeof(LayerInfo));
 			info.SurfaceList = (SurfaceInfo[])SurfaceList.ToArray(typeof(SurfaceInfo));
 			info.TagList = (TagInfo[])TagList.ToArray(typeof(TagInfo));
@@ -114,7 +115,9 @@ namespace LWLoader.ObjectFile.Internal
 						if(isFirstLayer)
 						{
 							isFirstLayer = false;
-							layerLoader = new LWOLayerLoader(info, this);
+							// Shares the default loader's data, so points and polygons read before
+							// the first layer header belong to this layer.
+							layerLoader = new LWOLayerLoader(info, layerLoader);
 						}
 						else
 						{

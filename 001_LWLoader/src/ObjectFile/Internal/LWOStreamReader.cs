@@ -151,11 +151,11 @@ namespace LWLoader.ObjectFile.Internal
 		{
 			FourCC type = ReadFourCC();
 			int size = ReadInt32();
-			// Throws when the stream ends before the declared size; this read does not skip a pad
-			// byte after odd-sized data.
+			// Throws when the stream ends before the declared size.
 			byte[] data = ReadBytes(size);
 			if(data.Length != size)
 				throw new EndOfStreamException();
+			SkipPad(size);
 			ChunkInfo info = new ChunkInfo(type, data);
 
 			return info;
@@ -173,9 +173,19 @@ namespace LWLoader.ObjectFile.Internal
 			byte[] data = ReadBytes(size);
 			if(data.Length != size)
 				throw new EndOfStreamException();
+			SkipPad(size);
 			ChunkInfo info = new ChunkInfo(type, data);
 
 			return info;
+		}
+
+		/// <summary>
+		/// 奇数長のデータの後に続くパディング1バイトを読み飛ばす
+		/// </summary>
+		private void SkipPad(int size)
+		{
+			if((size & 0x01) != 0)
+				ReadByte();
 		}
 
 		/// <summary>

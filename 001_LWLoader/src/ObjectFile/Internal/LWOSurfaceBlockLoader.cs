@@ -92,9 +92,7 @@ namespace LWLoader.ObjectFile.Internal
 						break;
 
 					case "PROJ": imageMapBlock.ProjectionMode				= (SurfaceInfo.ImageMapBlockInfo.ProjectionType)chunkWrapper.Reader.ReadUInt16(); break;
-					// AXIS writes the same ProjectionMode field as PROJ, so whichever of the two
-					// comes last decides the value.
-					case "AXIS": imageMapBlock.ProjectionMode				= (SurfaceInfo.ImageMapBlockInfo.ProjectionType)chunkWrapper.Reader.ReadUInt16(); break;
+					case "AXIS": imageMapBlock.MajorAxis					= (SurfaceInfo.BlockInfo.AxisType)chunkWrapper.Reader.ReadUInt16(); break;
 
 					case "IMAG": imageMapBlock.TextureClipIndex				= chunkWrapper.Reader.ReadVariableIndex(); break;
 
@@ -132,9 +130,8 @@ namespace LWLoader.ObjectFile.Internal
 		#region LoadGraduation
 
 		/// <summary>
-		/// keyList and interpolateTypeList are created anew on each call, and each call handles one
-		/// sub-chunk, so every FKEY or IKEY replaces the arrays with a single entry and a PNAM,
-		/// INAM, GRST or GREN sub-chunk sets them to empty arrays.
+		/// Each call handles one sub-chunk. FKEY holds every key and IKEY every interpolation
+		/// value, so each sets its whole array.
 		/// </summary>
 		private void LoadGraduation(ChunkInfo chunk)
 		{
@@ -151,27 +148,32 @@ namespace LWLoader.ObjectFile.Internal
 					case "INAM": graduationBlock.ItemName			= chunkWrapper.Reader.ReadString(); break;
 
 					case "FKEY":
-						SurfaceInfo.GraduationBlockInfo.KeyInfo key = new SurfaceInfo.GraduationBlockInfo.KeyInfo();
-						key.Input		= chunkWrapper.Reader.ReadSingle();
-						key.Output.X	= chunkWrapper.Reader.ReadSingle();
-						key.Output.Y	= chunkWrapper.Reader.ReadSingle();
-						key.Output.Z	= chunkWrapper.Reader.ReadSingle();
-						key.Output.W	= chunkWrapper.Reader.ReadSingle();
-						keyList.Add(key);
+						while ( !chunkWrapper.Reader.Ended )
+						{
+							SurfaceInfo.GraduationBlockInfo.KeyInfo key = new SurfaceInfo.GraduationBlockInfo.KeyInfo();
+							key.Input		= chunkWrapper.Reader.ReadSingle();
+							key.Output.X	= chunkWrapper.Reader.ReadSingle();
+							key.Output.Y	= chunkWrapper.Reader.ReadSingle();
+							key.Output.Z	= chunkWrapper.Reader.ReadSingle();
+							key.Output.W	= chunkWrapper.Reader.ReadSingle();
+							keyList.Add(key);
+						}
+						graduationBlock.KeyList				= (SurfaceInfo.GraduationBlockInfo.KeyInfo[])keyList.ToArray(typeof(SurfaceInfo.GraduationBlockInfo.KeyInfo));
 						break;
 
 					case "IKEY":
-						SurfaceInfo.GraduationBlockInfo.InterpolateType interpolate = (SurfaceInfo.GraduationBlockInfo.InterpolateType)chunkWrapper.Reader.ReadUInt16();
-						interpolateTypeList.Add(interpolate);
+						while ( !chunkWrapper.Reader.Ended )
+						{
+							SurfaceInfo.GraduationBlockInfo.InterpolateType interpolate = (SurfaceInfo.GraduationBlockInfo.InterpolateType)chunkWrapper.Reader.ReadUInt16();
+							interpolateTypeList.Add(interpolate);
+						}
+						graduationBlock.InterpolateTypeList = (SurfaceInfo.GraduationBlockInfo.InterpolateType[])interpolateTypeList.ToArray(typeof(SurfaceInfo.GraduationBlockInfo.InterpolateType));
 						break;
 	
 					case "GRST": graduationBlock.InputRangeStart	= chunkWrapper.Reader.ReadSingle(); break;
 					case "GREN": graduationBlock.InputRangeEnd		= chunkWrapper.Reader.ReadSingle(); break;
 				}
 			}
-
-			graduationBlock.KeyList				= (SurfaceInfo.GraduationBlockInfo.KeyInfo[])keyList.ToArray(typeof(SurfaceInfo.GraduationBlockInfo.KeyInfo));
-			graduationBlock.InterpolateTypeList = (SurfaceInfo.GraduationBlockInfo.InterpolateType[])interpolateTypeList.ToArray(typeof(SurfaceInfo.GraduationBlockInfo.InterpolateType));
 		}
 
 		#endregion // LoadGraduation
@@ -307,9 +309,7 @@ namespace LWLoader.ObjectFile.Internal
 						float scy	= chunkWrapper.Reader.ReadSingle();
 						float scz	= chunkWrapper.Reader.ReadSingle();
 						int snvlpe	= chunkWrapper.Reader.ReadVariableIndex();
-						// SIZE is stored in Rotatetion, the same field that ROTA sets, so
-						// whichever of the two comes last wins.
-						texture.Rotatetion = CreateVariableDouble3(new Double3(scx, scy, scz), snvlpe);
+						texture.Size = CreateVariableDouble3(new Double3(scx, scy, scz), snvlpe);
 						break;
 
 					case "ROTA":

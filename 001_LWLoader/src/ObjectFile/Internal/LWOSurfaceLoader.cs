@@ -126,6 +126,7 @@ namespace LWLoader.ObjectFile.Internal
 
 			surface.Name			= this._surface.Name;
 			surface.SourceSurface	= this._surface.SourceSurface;
+			surface.BlockList		= (SurfaceInfo.BlockInfo[])this._surface.BlockList.ToArray(typeof(SurfaceInfo.BlockInfo));
 
 			foreach (ChunkInfo chunkInfo in this._surface.ChunkList)
 			{
@@ -197,10 +198,9 @@ namespace LWLoader.ObjectFile.Internal
 							surface.Glow = glow;
 							break;
 
-						// GVAL replaces any earlier Glow with one that sets only Intensity, so a
-						// Type or Size read from GLOW is lost if GVAL comes after it.
+						// GVAL sets only the Intensity, keeping a Type or Size read from GLOW.
 						case "GVAL":
-							SurfaceInfo.GlowInfo gval_glow = new SurfaceInfo.GlowInfo();
+							SurfaceInfo.GlowInfo gval_glow = surface.Glow ?? new SurfaceInfo.GlowInfo();
 
 							gval_glow.Intensity = CreateVariableDouble(chunkWrapper.Reader.ReadSingle(), chunkWrapper.Reader.ReadVariableIndex());
 
@@ -236,8 +236,13 @@ namespace LWLoader.ObjectFile.Internal
 
 						#region Chunk_VCOL
 
-						// VCOL is accepted here and its content is not read.
-						case "VCOL": break;
+						case "VCOL":
+							SurfaceInfo.VertexColorMapInfo vcol = new SurfaceInfo.VertexColorMapInfo();
+							vcol.Intensity	= this.CreateVariableDouble(chunkWrapper.Reader.ReadSingle(), chunkWrapper.Reader.ReadVariableIndex());
+							vcol.VMapType	= chunkWrapper.Reader.ReadFourCC();
+							vcol.VMapName	= chunkWrapper.Reader.ReadString();
+							surface.VertexColorMap = vcol;
+							break;
 
 						#endregion // Chunk_VCOL
 
