@@ -57,11 +57,11 @@ internal class Converter
 	protected XKeyFrameInfo[] ConvertMotion(LWS.ItemInfo item)
 	{
 		SortedList timeList = new SortedList();
-		foreach (LWLoader.SceneFile.EnvelopeInfo envelope in item.Channels)
+		foreach (LWLoader.EnvelopeInfo envelope in item.Channels)
 		{
 			if (envelope != null)
 			{
-				foreach (LWLoader.SceneFile.EnvelopeInfo.KeyFrame key in envelope.Keys)
+				foreach (LWLoader.EnvelopeInfo.KeyFrame key in envelope.Keys)
 				{
 					float t = (float)key.Time;
 					if (!timeList.ContainsKey(t))
@@ -99,11 +99,11 @@ internal class Converter
 	protected D3D.ScaleRotateTranslate GetMotion(LWS.ItemInfo item, float time)
 	{
 		D3D.ScaleRotateTranslate retval = new D3D.ScaleRotateTranslate();
-		LWS.EnvelopeInfo[] envelope = new LWS.EnvelopeInfo[9];
+		LWLoader.EnvelopeInfo[] envelope = new LWLoader.EnvelopeInfo[9];
 		double[] defaultValues = new double[] { 0, 0, 0, 0, 0, 0, 1, 1, 1 };
 		for (int i = 0; i < 9; i++)
 		{
-			envelope[i] = ((object)item.Channels[i] != null) ? item.Channels[i] : LWS.EnvelopeInfo.FromConstant(defaultValues[i]);
+			envelope[i] = ((object)item.Channels[i] != null) ? item.Channels[i] : LWLoader.EnvelopeInfo.FromConstant(defaultValues[i]);
 		}
 		retval.Translatation = new Microsoft.DirectX.Vector3((float)envelope[0].GetValue(time), (float)envelope[1].GetValue(time), (float)envelope[2].GetValue(time));
 		retval.Scaling = new Microsoft.DirectX.Vector3((float)envelope[6].GetValue(time), (float)envelope[7].GetValue(time), (float)envelope[8].GetValue(time));
@@ -112,15 +112,15 @@ internal class Converter
 		switch (item.HeadController)
 		{
 		default:
-			heading = (float)item.Channels[3].GetValue(time);
+			heading = (float)envelope[3].GetValue(time);
 			break;
-		case LWS.ItemInfo.RotationControllerType.PathAlignment:
+		case LWS.ItemInfo.RotationControllerType.Align:
 			{
 				Microsoft.DirectX.Vector3 d = new Microsoft.DirectX.Vector3
 				(
 					(float)(envelope[0].GetValue(time + item.PathAlignLookAhead) - envelope[0].GetValue(time))
 					, 0
-					, (float)(envelope[2].GetValue(time + item.PathAlignLookAhead) - item.Channels[2].GetValue(time))
+					, (float)(envelope[2].GetValue(time + item.PathAlignLookAhead) - envelope[2].GetValue(time))
 				);
 				if (d.Length() < System.Double.Epsilon)
 				{
@@ -140,15 +140,15 @@ internal class Converter
 		switch (item.PitchController)
 		{
 		default:
-			pitch = (float)item.Channels[4].GetValue(time);
+			pitch = (float)envelope[4].GetValue(time);
 			break;
-		case LWS.ItemInfo.RotationControllerType.PathAlignment:
+		case LWS.ItemInfo.RotationControllerType.Align:
 			{
 				Microsoft.DirectX.Vector3 d = new Microsoft.DirectX.Vector3
 				(
-					(float)(item.Channels[0].GetValue(time + item.PathAlignLookAhead) - item.Channels[0].GetValue(time))
-					, (float)(item.Channels[1].GetValue(time + item.PathAlignLookAhead) - item.Channels[1].GetValue(time))
-					, (float)(item.Channels[2].GetValue(time + item.PathAlignLookAhead) - item.Channels[2].GetValue(time))
+					(float)(envelope[0].GetValue(time + item.PathAlignLookAhead) - envelope[0].GetValue(time))
+					, (float)(envelope[1].GetValue(time + item.PathAlignLookAhead) - envelope[1].GetValue(time))
+					, (float)(envelope[2].GetValue(time + item.PathAlignLookAhead) - envelope[2].GetValue(time))
 				);
 				Microsoft.DirectX.Vector3 e = new Microsoft.DirectX.Vector3(0, d.Y, (float)System.Math.Sqrt(d.X * d.X + d.Z * d.Z));
 				if (e.Length() < System.Double.Epsilon)
@@ -165,7 +165,7 @@ internal class Converter
 			throw new System.Exception("Targeting には対応していません");
 		}
 
-		float bank = (float)item.Channels[5].GetValue(time);
+		float bank = (float)envelope[5].GetValue(time);
 
 		Microsoft.DirectX.Quaternion q1 = Microsoft.DirectX.Quaternion.RotationYawPitchRoll(heading, pitch, bank);
 		Microsoft.DirectX.Quaternion q2 = Microsoft.DirectX.Quaternion.RotationYawPitchRoll((float)item.PivotRotation.X, (float)item.PivotRotation.Y, (float)item.PivotRotation.Z);
