@@ -11,7 +11,7 @@ namespace LWLoader.Tests
 		public void SurfaceKeepsBlocksTextureMapsGradientGlowAndVertexColors()
 		{
 			MeshInfo mesh = Load(
-				Chunk("ENVL", U2(0), Sub("KEY ", F4(0, 3)), Sub("SPAN", Id("LINE"))),
+				Chunk("ENVL", U2(1), Sub("KEY ", F4(0, 3)), Sub("SPAN", Id("LINE")), Sub("KEY ", F4(1, 5)), Sub("SPAN", Id("LINE"))),
 				Chunk("SURF", S0("Skin"), S0(""),
 					Sub("GLOW", U2(1), F4(0.5f), U2(0), F4(2), U2(0)),
 					Sub("GVAL", F4(0.75f), U2(0)),
@@ -28,7 +28,7 @@ namespace LWLoader.Tests
 			Assert.Equal(SurfaceInfo.BlockInfo.ChannelType.Color, image.Channel);
 			Assert.Equal((SurfaceInfo.ImageMapBlockInfo.ProjectionType.UV, SurfaceInfo.BlockInfo.AxisType.AxisZ, 1), (image.ProjectionMode, image.MajorAxis, image.TextureClipIndex));
 			SurfaceInfo.TextureMapInfo map = image.TextureMap;
-			Assert.Equal((1.0, 3.0, 5.0, 6.0, 9.0), (map.Center.X.GetValue(0), map.Size.X.GetValue(0), map.Size.Y.GetValue(0), map.Size.Z.GetValue(0), map.Rotatetion.Z.GetValue(0)));
+			Assert.Equal((1.0, 4.0, 5.0, 6.0, 9.0), (map.Center.X.GetValue(0), map.Size.X.GetValue(0.5), map.Size.Y.GetValue(0), map.Size.Z.GetValue(0), map.Rotatetion.Z.GetValue(0)));
 			Assert.Null(map.Size.Y.Envelope);
 
 			var gradient = Assert.IsType<SurfaceInfo.GraduationBlockInfo>(surface.BlockList[1]);

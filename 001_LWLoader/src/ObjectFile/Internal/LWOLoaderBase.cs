@@ -60,14 +60,11 @@ namespace LWLoader.ObjectFile.Internal
 		{
 			if(envelopeVX > 0)
 			{
-				// envelopeVXは0が「なし」、インデックスは1始まり なので補正要
-				int i = envelopeVX - 1;
-
 				// Only envelopes already added to Mesh.EnvelopeList can be found, so envelopes
 				// must be loaded before chunks that point to them.
 				foreach(IndexedEnvelopeInfo e in Mesh.EnvelopeList)
 				{
-					if(e.Index == i)
+					if(e.Index == envelopeVX)
 					{
 						return new VariableDouble(constant, e);
 					}
