@@ -257,8 +257,8 @@ namespace LWLoader
 
 			double adjust=0.0;
 
-			// A time equal to the first key's time also takes the pre-behavior path.
-			if (time <= Keys[0].Time)
+			// A time equal to the first key's time is inside the animation.
+			if (time < Keys[0].Time)
 			{
 				KeyFrame first=Keys[0]; // Before animation
 
@@ -315,15 +315,15 @@ namespace LWLoader
 						}
 						else
 						{
-							// For other shapes, Param4 of the first key is used as the slope.
-							return first.Param4*(time-first.Time)+first.Value;
+							// For other shapes, the first key's outgoing tangent, per second, is the slope.
+							return outgoing(0,1)/(Keys[1].Time-first.Time)*(time-first.Time)+first.Value;
 						}
 					}
 					default:
 						throw new System.Exception("Unknown Behavior Type");
 				}
 			}
-			else if (time >= Keys[Keys.Length-1].Time)
+			else if (time > Keys[Keys.Length-1].Time)
 			{
 				KeyFrame last=Keys[Keys.Length-1]; // After Animation
 
@@ -337,8 +337,7 @@ namespace LWLoader
 						return last.Value;
 					case Behavior.Repeat:
 					{
-						// Ceiling makes full=0 exactly at the last key, so time is unchanged
-						// there. With keys at 0..4 and time=6, full=1 and time becomes 2.
+						// With keys at 0..4 and time=6, full=1 and time becomes 2.
 						double full=Math.Ceiling((time-last.Time)/duration);
 						time-=duration*full;
 						break;
@@ -377,8 +376,8 @@ namespace LWLoader
 						}
 						else
 						{
-							// For other shapes, Param3 of the last key is used as the slope.
-							return last.Param3*(time-last.Time)+last.Value;
+							// For other shapes, the last key's incoming tangent, per second, is the slope.
+							return incoming(Keys.Length-2,Keys.Length-1)/(last.Time-Keys[Keys.Length-2].Time)*(time-last.Time)+last.Value;
 						}
 					}
 					default:
@@ -959,6 +958,7 @@ namespace LWLoader
 	/// <summary>
 	/// Describes an image clip used in LW
 	/// </summary>
+	[Serializable]
 	public abstract class ClipInfo
 	{
 		/// <summary>
@@ -974,6 +974,7 @@ namespace LWLoader
 		/// <summary>
 		/// Base class for all modifiers to a clip 
 		/// </summary>
+		[Serializable]
 		public abstract class ClipModifier
 		{
 

@@ -3,6 +3,7 @@ namespace LWLoader
 	/// <summary>
 	/// サーバー名とデータ情報を保持するクラス
 	/// </summary>
+	[System.Serializable]
 	public sealed class PluginInfo
 	{
 		/// <summary>サーバ名</summary>

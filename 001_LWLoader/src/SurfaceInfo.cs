@@ -111,6 +111,7 @@ namespace LWLoader
 			/// <summary>
 			/// 落下タイプ
 			/// </summary>
+			[Serializable]
 			public sealed class FallOffInfo
 			{
 				/// <summary>

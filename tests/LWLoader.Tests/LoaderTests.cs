@@ -55,7 +55,7 @@ namespace LWLoader.Tests
 				"LWSC\n3\n\nFirstFrame 1\nLastFrame 30\nFramesPerSecond 24\n\n" +
 				"LoadObjectLayer 1 Objects/box.lwo\nPivotPosition 0 0.5 0\nObjectMotion\nNumChannels 1\nChannel 0\n" + Envelope((0, 0), (2, 1)) +
 				"AddBone\nBoneName Root\nAddBone\nBoneName Tip\nParentItem 40000000\n" +
-				"AddNullObject Null\nParentItem 10000000\n" +
+				"AddNullObject Null\nParentItem 10000000\nMorphTarget 10000000\n" +
 				"AmbientColor 1 1 1\nAmbientIntensity 0.5\n" +
 				"AddLight\nLightName Sun\nLightColor 1 0.5 0.25\nLightIntensity 0.8\nLightType 0\n" +
 				"AddCamera\nCameraName Cam\nZoomFactor 2\nFogType 1\n");
@@ -74,6 +74,8 @@ namespace LWLoader.Tests
 			Assert.Null(mesh.Channels[1]);
 			Assert.Equal(new[] { items[3].ItemIndex }, mesh.Children);
 			Assert.True(items[3].ParentItemIndex == mesh.ItemIndex);
+			Assert.True(((ObjectInfo)items[3]).MorphTarget == mesh.ItemIndex);
+			Assert.False(mesh.ItemIndex.Equals(null));
 
 			var root = (BoneInfo)items[1];
 			Assert.Equal("Root", root.Name);
@@ -107,13 +109,17 @@ namespace LWLoader.Tests
 			SceneInfo scene = Scene(
 				"LWSC\n3\n" +
 				"AddNullObject A\nAddBone\nAddBone\nParentItem 40000000\n" +
-				"AddNullObject B\nAddBone\nAddBone\nParentItem 40000000\nAddBone\nParentItem 40010001\n");
+				"AddNullObject B\nAddBone\nAddBone\nParentItem 40000000\nAddBone\nParentItem 40010001\n" +
+				"AddNullObject C\nParentItem 40010000\nTargetItem 40000001\n");
 
 			ItemInfo[] items = scene.ItemList;
 			Assert.True(items[2].ParentItemIndex == items[1].ItemIndex);
 			Assert.True(items[5].ParentItemIndex == items[4].ItemIndex);
 			Assert.True(items[6].ParentItemIndex == items[5].ItemIndex);
 			Assert.True(((BoneInfo)items[5]).TargetObject == items[3].ItemIndex);
+			// An object names a bone together with the bone's object.
+			Assert.True(items[7].ParentItemIndex == items[2].ItemIndex);
+			Assert.True(items[7].RotationTarget == items[4].ItemIndex);
 		}
 
 		[Fact]

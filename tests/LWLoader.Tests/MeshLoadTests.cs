@@ -83,5 +83,24 @@ namespace LWLoader.Tests
 
 			Assert.Equal(1.0, envelope.GetValue(0.25), 3);
 		}
+
+		[Fact]
+		public void EnvelopeEndsKeepTheirKeyValuesAndLinearBehaviorsFollowTheEndTangents()
+		{
+			var envelope = new EnvelopeInfo { PreBehaviors = EnvelopeInfo.Behavior.Linear, PostBehaviors = EnvelopeInfo.Behavior.Linear };
+			envelope.Keys = new[] { new EnvelopeInfo.KeyFrame { Time = 0, Value = 1 }, new EnvelopeInfo.KeyFrame { Time = 2, Value = 5 } };
+
+			Assert.Equal((-1.0, 7.0), (envelope.GetValue(-1), envelope.GetValue(3)));
+			envelope.PreBehaviors = envelope.PostBehaviors = EnvelopeInfo.Behavior.Reset;
+			Assert.Equal((1.0, 5.0), (envelope.GetValue(0), envelope.GetValue(2)));
+		}
+
+		[Fact]
+		public void TcbSpanAfterALineSpanLoads()
+		{
+			MeshInfo mesh = Load(Chunk("ENVL", U2(1), Sub("KEY ", F4(0, 0)), Sub("SPAN", Id("LINE")), Sub("KEY ", F4(1, 2)), Sub("SPAN", Id("TCB "), F4(0, 0, 0))));
+
+			Assert.Equal(1.0, Assert.Single(mesh.EnvelopeList).GetValue(0.5), 6);
+		}
 	}
 }

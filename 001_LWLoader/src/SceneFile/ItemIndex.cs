@@ -113,11 +113,10 @@ namespace LWLoader.SceneFile
 		/// <returns>結果</returns>
 		public override bool Equals(object obj)
 		{
-			// Passing null or any other type throws instead of returning false, so Equals cannot
-			// be used in lookups that hold mixed types.
+			// Null or any other type is not equal.
 			if (!(obj is ItemIndex))
 			{
-				throw new System.InvalidCastException("obj in not an ItemIndex");
+				return false;
 			}
 			// This compares all fields through the value-type default, Initialized included, so
 			// unlike == two default values are equal here.

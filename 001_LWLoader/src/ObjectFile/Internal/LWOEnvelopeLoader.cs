@@ -173,7 +173,8 @@ namespace LWLoader.ObjectFile.Internal
 					SpanInfo va = (SpanInfo)_spanList[i];
 					SpanInfo vb = (SpanInfo)_spanList[i+1];
 
-					double[] TCBA = new double[]{va.Params[0], va.Params[1], va.Params[2]};
+					// A span with fewer than three parameters, such as LINE or STEP, counts as all zero.
+					double[] TCBA = va.Params.Length > 2 ? new double[]{va.Params[0], va.Params[1], va.Params[2]} : new double[3];
 					// The incoming side negates continuity, so one parameter set gives the two
 					// tangents of a key.
 					double[] TCBB = new double[]{vb.Params[0], -vb.Params[1], vb.Params[2]};

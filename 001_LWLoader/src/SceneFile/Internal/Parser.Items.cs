@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace LWLoader.SceneFile.Internal {
 	internal sealed partial class Parser {
@@ -61,9 +62,9 @@ namespace LWLoader.SceneFile.Internal {
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void PivotPosition(string[] tokens) {
 			CurrentItem.PivotPosition = new Double3(
-				Convert.ToDouble(tokens[1]),
-				Convert.ToDouble(tokens[2]),
-				Convert.ToDouble(tokens[3])
+				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture)
 			);
 		}
 	}

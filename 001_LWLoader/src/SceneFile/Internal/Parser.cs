@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
 
 namespace LWLoader.SceneFile.Internal {
@@ -62,6 +63,11 @@ namespace LWLoader.SceneFile.Internal {
 		CameraInfo CurrentCamera   = null;
 
 		ArrayList ItemList = new ArrayList();
+
+		/// <summary>
+		/// The object that each bone reference names, keyed by the referring item and field.
+		/// </summary>
+		Hashtable BoneObjectList = new Hashtable();
 
 		BackdropInfo             Backdrop             = new BackdropInfo();
 		CompositionInfo          Composition          = new CompositionInfo();
@@ -228,7 +234,7 @@ namespace LWLoader.SceneFile.Internal {
 			if (tokens[1] == "(envelope)") {
 				return new VariableDouble(0, LoadEnvelope(reader.ReadBlock()));
 			} else {
-				return new VariableDouble(Convert.ToDouble(tokens[1]));
+				return new VariableDouble(Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture));
 			}
 		}
 		private VariableColor LoadVariableColor(string[] tokens, IBlockReader reader) {
@@ -242,7 +248,7 @@ namespace LWLoader.SceneFile.Internal {
 				return new VariableColor(0.0, 0.0, 0.0, list[0], list[1], list[2]);
 			} else {
 				// The constant form sits entirely on its own line and consumes nothing more.
-				return new VariableColor(Convert.ToDouble(tokens[1]), Convert.ToDouble(tokens[2]), Convert.ToDouble(tokens[3]));
+				return new VariableColor(Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture), Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture), Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture));
 			}
 		}
 		/// <summary>
@@ -271,15 +277,15 @@ namespace LWLoader.SceneFile.Internal {
 							throw new Exception("Envelopeデータが足りません");
 						}
 						EnvelopeInfo.KeyFrame key = new EnvelopeInfo.KeyFrame();
-						key.Value = Convert.ToDouble(tokens[1]);
-						key.Time = Convert.ToDouble(tokens[2]);
+						key.Value = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
+						key.Time = Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture);
 						key.Shape = (EnvelopeInfo.ShapeType)Convert.ToInt32(tokens[3]);
-						key.Param0 = Convert.ToDouble(tokens[4]);
-						key.Param1 = Convert.ToDouble(tokens[5]);
-						key.Param2 = Convert.ToDouble(tokens[6]);
-						key.Param3 = Convert.ToDouble(tokens[7]);
-						key.Param4 = Convert.ToDouble(tokens[8]);
-						key.Param5 = Convert.ToDouble(tokens[9]);
+						key.Param0 = Convert.ToDouble(tokens[4], CultureInfo.InvariantCulture);
+						key.Param1 = Convert.ToDouble(tokens[5], CultureInfo.InvariantCulture);
+						key.Param2 = Convert.ToDouble(tokens[6], CultureInfo.InvariantCulture);
+						key.Param3 = Convert.ToDouble(tokens[7], CultureInfo.InvariantCulture);
+						key.Param4 = Convert.ToDouble(tokens[8], CultureInfo.InvariantCulture);
+						key.Param5 = Convert.ToDouble(tokens[9], CultureInfo.InvariantCulture);
 						keyList.Add(key);
 						break;
 					case "Behaviors":
@@ -399,7 +405,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Default)]
 		public void FramesPerSecond(string[] tokens) {
-			_FPS = double.Parse(tokens[1]);
+			_FPS = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Default)]
 		public void AddNullObject(string[] tokens) {
@@ -447,9 +453,9 @@ namespace LWLoader.SceneFile.Internal {
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void PivotRotation(string[] tokens) {
 			Double3 rotation = new Double3(
-				Convert.ToDouble(tokens[1]),
-				Convert.ToDouble(tokens[2]),
-				Convert.ToDouble(tokens[3])
+				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture)
 			);
 			// The file gives degrees, and the value is stored in radians, so 90 becomes about
 			// 1.5708.
@@ -461,11 +467,13 @@ namespace LWLoader.SceneFile.Internal {
 			// number until the link pass at the end of Parse.
 			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
 			CurrentItem.ParentItemIndex = temp.Index;
+			BoneObjectList[(CurrentItem, nameof(ItemInfo.ParentItemIndex))] = temp.BoneTargetObjectIndex;
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void TargetItem(string[] tokens) {
 			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
 			CurrentItem.RotationTarget = temp.Index;
+			BoneObjectList[(CurrentItem, nameof(ItemInfo.RotationTarget))] = temp.BoneTargetObjectIndex;
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void HController(string[] tokens) {
@@ -481,19 +489,19 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void HJointStiffness(string[] tokens) {
-			CurrentItem.JointStiffness.X = Convert.ToDouble(tokens[1]);
+			CurrentItem.JointStiffness.X = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void PJointStiffness(string[] tokens) {
-			CurrentItem.JointStiffness.Y = Convert.ToDouble(tokens[1]);
+			CurrentItem.JointStiffness.Y = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void BJointStiffness(string[] tokens) {
-			CurrentItem.JointStiffness.Z = Convert.ToDouble(tokens[1]);
+			CurrentItem.JointStiffness.Z = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void PathAlignLookAhead(string[] tokens) {
-			CurrentItem.PathAlignLookAhead = Convert.ToDouble(tokens[1]);
+			CurrentItem.PathAlignLookAhead = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void FullTimeIK(string[] tokens) {
@@ -501,7 +509,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void GoalStrength(string[] tokens) {
-			CurrentItem.GoalStrength = Convert.ToDouble(tokens[1]);
+			CurrentItem.GoalStrength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Item)]
 		public void MatchGoalOrientation(string[] tokens) {
@@ -547,7 +555,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Object)]
 		public void MorphTarget(string[] tokens) {
-			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1]));
+			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
 			CurrentObject.MorphTarget = temp.Index;
 		}
 		[BlockHanderAttribute(BlockHanderType.Object)]
@@ -568,7 +576,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Object)]
 		public void MaxDissolveDistance(string[] tokens) {
-			CurrentObject.MaxDissolveDistance = Convert.ToDouble(tokens[1]);
+			CurrentObject.MaxDissolveDistance = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Object)]
 		public void PolygonSize(string[] tokens, IBlockReader reader) {
@@ -590,9 +598,9 @@ namespace LWLoader.SceneFile.Internal {
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneRestDirection(string[] tokens) {
 			Double3 rest = new Double3(
-				Convert.ToDouble(tokens[1]),
-				Convert.ToDouble(tokens[2]),
-				Convert.ToDouble(tokens[3])
+				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[2], CultureInfo.InvariantCulture),
+				Convert.ToDouble(tokens[3], CultureInfo.InvariantCulture)
 			);
 			// Converted from degrees to radians like the pivot rotation.
 			CurrentBone.RestDirection = (Math.PI / 180.0) * rest;
@@ -611,15 +619,15 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneRestLength(string[] tokens) {
-			CurrentBone.RestLength = Convert.ToDouble(tokens[1]);
+			CurrentBone.RestLength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void ScaleBoneStrength(string[] tokens) {
-			CurrentBone.ScaleStrength = Convert.ToDouble(tokens[1]);
+			CurrentBone.ScaleStrength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneStrength(string[] tokens) {
-			CurrentBone.Strength = Convert.ToDouble(tokens[1]);
+			CurrentBone.Strength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneLimitedRange(string[] tokens) {
@@ -627,27 +635,27 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneMinRange(string[] tokens) {
-			CurrentBone.Range.X = Convert.ToDouble(tokens[1]);
+			CurrentBone.Range.X = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneMaxRange(string[] tokens) {
-			CurrentBone.Range.Y = Convert.ToDouble(tokens[1]);
+			CurrentBone.Range.Y = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneJointComp(string[] tokens) {
-			CurrentBone.JointComp = Convert.ToDouble(tokens[1]);
+			CurrentBone.JointComp = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneJointCompParent(string[] tokens) {
-			CurrentBone.JointCompParent = Convert.ToDouble(tokens[1]);
+			CurrentBone.JointCompParent = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneMuscleFlex(string[] tokens) {
-			CurrentBone.MuscleFlex = Convert.ToDouble(tokens[1]);
+			CurrentBone.MuscleFlex = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Bone)]
 		public void BoneMuscleFlexParent(string[] tokens) {
-			CurrentBone.MuscleFlexParent = Convert.ToDouble(tokens[1]);
+			CurrentBone.MuscleFlexParent = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Light)]
 		public void LightName(string[] tokens) {
@@ -723,11 +731,11 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void ResolutionMultiplier(string[] tokens) {
-			CurrentCamera.ResolutionMultiplier = Convert.ToDouble(tokens[1]);
+			CurrentCamera.ResolutionMultiplier = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void PixelAspect(string[] tokens) {
-			CurrentCamera.PixelAspect = Convert.ToDouble(tokens[1]);
+			CurrentCamera.PixelAspect = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void MaskPosition(string[] tokens) {
@@ -741,7 +749,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void ApertureHeight(string[] tokens) {
-			CurrentCamera.ApertureHeight = Convert.ToDouble(tokens[1]);
+			CurrentCamera.ApertureHeight = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void Antialiasing(string[] tokens) {
@@ -753,7 +761,7 @@ namespace LWLoader.SceneFile.Internal {
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void AdaptiveThreshold(string[] tokens) {
-			CurrentCamera.AdaptiveThreshold = Convert.ToDouble(tokens[1]);
+			CurrentCamera.AdaptiveThreshold = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
 		[BlockHanderAttribute(BlockHanderType.Camera)]
 		public void MotionBlur(string[] tokens) {
@@ -967,10 +975,12 @@ namespace LWLoader.SceneFile.Internal {
 								value = (ItemIndex)objectList[index.Index];
 								break;
 							case ItemIndex.IndexType.BoneIndex:
-								// A bone number is looked up among the bones that share this
-								// item's target object.
+								// A bone number is looked up among the bones of one object: a
+								// bone's own target object, or the object that another item's
+								// reference names.
 								var bone = item as BoneInfo;
-                                var l = boneList[bone.TargetObject.Index] as ArrayList;
+								var owner = bone != null ? bone.TargetObject : (ItemIndex)objectList[((ItemIndex)BoneObjectList[(item, field.Name)]).Index];
+                                var l = boneList[owner.Index] as ArrayList;
 								value = (ItemIndex)l[index.Index];
 								break;
 							case ItemIndex.IndexType.CameraIndex:
