@@ -64,7 +64,7 @@ internal abstract class ExporterBase
 			for (int i = 0; i < mesh.Vertices.Length; i++)
 			{
 				XVertexInfo v = mesh.Vertices[i];
-				string fmt = System.String.Format("{0:e};{1:e};{2:e};", v.Position.X, v.Position.Y, v.Position.Z);
+				string fmt = System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:e};{1:e};{2:e};", v.Position.X, v.Position.Y, v.Position.Z);
 				verticesList.Add(fmt);
 			}
 			this.WriteLineArray(verticesList);
@@ -147,10 +147,10 @@ internal abstract class ExporterBase
 		string header = "Material {";
 		string footer = "}";
 		this.WriteLineOpenBracket(header);
-		this.WriteLine(System.String.Format("{0:e};{1:e};{2:e};{3:e};;", surface.DiffuseColor.Red, surface.DiffuseColor.Green, surface.DiffuseColor.Blue, surface.DiffuseColor.Alpha));
-		this.WriteLine(System.String.Format("{0:e};", surface.Specular));
-		this.WriteLine(System.String.Format("{0:e};{1:e};{2:e};;", surface.SpecularColor.Red, surface.SpecularColor.Green, surface.SpecularColor.Blue));
-		this.WriteLine(System.String.Format("{0:e};{1:e};{2:e};;", surface.EmissionColor.Red, surface.EmissionColor.Green, surface.EmissionColor.Blue));
+		this.WriteLine(System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:e};{1:e};{2:e};{3:e};;", surface.DiffuseColor.Red, surface.DiffuseColor.Green, surface.DiffuseColor.Blue, surface.DiffuseColor.Alpha));
+		this.WriteLine(System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:e};", surface.Specular));
+		this.WriteLine(System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:e};{1:e};{2:e};;", surface.SpecularColor.Red, surface.SpecularColor.Green, surface.SpecularColor.Blue));
+		this.WriteLine(System.String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:e};{1:e};{2:e};;", surface.EmissionColor.Red, surface.EmissionColor.Green, surface.EmissionColor.Blue));
 		this.WriteLineCloseBracket(footer);
 	}
 	#endregion

@@ -75,7 +75,7 @@ template LWAnimationChannelKey {
         string header = "FrameTransformMatrix {";
         string footer = "}";
         string fmt = "{0:e},{1:e},{2:e},{3:e},{4:e},{5:e},{6:e},{7:e},{8:e},{9:e},{10:e},{11:e},{12:e},{13:e},{14:e},{15:e};;";
-        string formatted = String.Format(fmt
+        string formatted = String.Format(System.Globalization.CultureInfo.InvariantCulture, fmt
                   , m.M11, m.M12, m.M13, m.M14
                   , m.M21, m.M22, m.M23, m.M24
                   , m.M31, m.M32, m.M33, m.M34
@@ -134,7 +134,7 @@ template LWAnimationChannelKey {
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};4;{1:e},{2:e},{3:e},{4:e};;";
-				string formatted = String.Format(fmt
+				string formatted = String.Format(System.Globalization.CultureInfo.InvariantCulture, fmt
 						   , (int)(key.Time * _tickCount)
 						   , key.Motion.Rotatation.W
 						   , -key.Motion.Rotatation.X
@@ -160,7 +160,7 @@ template LWAnimationChannelKey {
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};3;{1:e},{2:e},{3:e};;";
-				string formatted = String.Format(fmt
+				string formatted = String.Format(System.Globalization.CultureInfo.InvariantCulture, fmt
 					 , (int)(key.Time * _tickCount)
 					 , key.Motion.Scaling.X
 					 , key.Motion.Scaling.Y
@@ -185,7 +185,7 @@ template LWAnimationChannelKey {
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};3;{1:e},{2:e},{3:e};;";
-				string formatted = String.Format(fmt
+				string formatted = String.Format(System.Globalization.CultureInfo.InvariantCulture, fmt
 						   , (int)(key.Time * _tickCount)
 							, key.Motion.Translatation.X
 						   , key.Motion.Translatation.Y

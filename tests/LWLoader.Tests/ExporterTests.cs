@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LWLoader.ObjectFile;
@@ -33,14 +34,14 @@ namespace LWLoader.Tests
 		[Fact]
 		public void SceneExportNestsFramesUnderPivotsWithMatricesAndAnimationKeys()
 		{
-			SceneInfo scene = Scene("LWSC\n3\n" +
+			string text = "LWSC\n3\n" +
 				"LoadObjectLayer 1 Objects/box.lwo\nPivotPosition 0 0.5 0\nObjectMotion\nNumChannels 1\nChannel 1\n" + Envelope((0.5, 0)) +
 				"AddNullObject Null\nParentItem 10000000\nObjectMotion\nNumChannels 3\nChannel 0\n" + Envelope((1, 0), (3, 1)) +
 				"Channel 3\n" + Envelope((System.Math.PI / 2, 0)) + "Channel 6\n" + Envelope((2, 0)) +
-				"AddLight\nLightMotion\nNumChannels 1\nChannel 1\n" + Envelope((4, 0)));
+				"AddLight\nHController 2\nPController 2\nLightMotion\nNumChannels 1\nChannel 1\n" + Envelope((4, 0));
 			var asked = new List<string>();
 
-			string[] lines = Lines(Exporter.Export(scene, name => { asked.Add(name); return QuadAndTriangle(); }));
+			string[] lines = WithDecimalComma(() => Lines(Exporter.Export(Scene(text), name => { asked.Add(name); return QuadAndTriangle(); })));
 
 			Assert.Equal(new[] { "Objects/box.lwo" }, asked);
 			string[] frames = lines.Where(l => l.StartsWith("Frame ") || l.StartsWith("Mesh ")).ToArray();
@@ -56,6 +57,22 @@ namespace LWLoader.Tests
 			int animation = System.Array.IndexOf(lines, "{ Item1 }");
 			int translation = System.Array.IndexOf(lines, "2;", animation);
 			Assert.Equal(new[] { "3;", "0;3;1.000000e+000,0.000000e+000,0.000000e+000;;,", "2048;3;2.000000e+000,0.000000e+000,0.000000e+000;;,", "4096;3;3.000000e+000,0.000000e+000,0.000000e+000;;;" }, lines.Skip(translation + 1).Take(4));
+			Assert.Contains("1.000000e+000;1.000000e+000;0.000000e+000;,", lines);
+		}
+
+		/// <summary>Runs the work in a culture whose decimal mark is a comma.</summary>
+		private static T WithDecimalComma<T>(System.Func<T> work)
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				return work();
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		private static void AssertMatrix(string[] lines, string frame, params float[] expected)
