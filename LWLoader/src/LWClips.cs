@@ -700,8 +700,7 @@ namespace LWLoader
 			ret.Keys=new KeyFrame[Keys.Length];
 			for (int i=0;i<Keys.Length;i++)
 			{
-				ref KeyFrame thisKey=ref ret.Keys[i];
-				thisKey=Keys[i];
+				ret.Keys[i]=Keys[i];
 			}
 			return ret;
 		}

@@ -47,8 +47,7 @@ namespace LWLoader
 			LWOLoader loader = new LWOLoader(encoding);
 			// The stream is read from its current position. It is not closed here, so the caller
 			// stays responsible for closing it, as the example above shows.
-			MeshInfo info = loader.Load(stream);
-			return info;
+			return loader.Load(stream);
 		}
 		/// <summary>
 		/// シーンをロードする
@@ -61,8 +60,7 @@ namespace LWLoader
 			// As with LoadMesh, each call uses its own loader and the caller keeps ownership of
 			// the stream.
 			LWSLoader loader = new LWSLoader(encoding);
-			SceneInfo info = loader.Load(stream);
-			return info;
+			return loader.Load(stream);
 		}
 	}
 }

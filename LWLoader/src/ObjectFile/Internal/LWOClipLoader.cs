@@ -23,14 +23,14 @@ namespace LWLoader.ObjectFile.Internal
 		{
 			// Each chunk gets its own reader over a copy of its data, so sub-chunk reads cannot
 			// run past this chunk.
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				// The clip index precedes all sub-chunks and must be read first.
-				uint index = end.Reader.ReadUInt32();
+				uint index = stream.Reader.ReadUInt32();
 
-				while(!end.Reader.Ended)
+				while(!stream.Reader.Ended)
 				{
-					ChunkInfo sub = end.Reader.ReadSubChunk();
+					ChunkInfo sub = stream.Reader.ReadSubChunk();
 
 					// Sub-chunks before the clip kind is known are skipped unless they name a clip
 					// kind, so modifiers that come first are lost.
@@ -38,7 +38,7 @@ namespace LWLoader.ObjectFile.Internal
 					{
 						switch(sub.ChunkType.Name)
 						{
-							case("STIL"): _clip = LoadStiilClip(sub); break;
+							case("STIL"): _clip = LoadStillClip(sub); break;
 							case("ISEQ"): _clip = LoadSequenceClip(sub); break;
 							case("ANIM"): _clip = LoadAnimationClip(sub); break;
 							case("XREF"): _clip = LoadReferenceClip(sub); break;
@@ -86,7 +86,7 @@ namespace LWLoader.ObjectFile.Internal
 		/// </summary>
 		private void AddModifier(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				ClipInfo.ClipModifier mod = null;
 
@@ -94,67 +94,67 @@ namespace LWLoader.ObjectFile.Internal
 				{
 					case("TIME"):
 						ClipInfo.TimeModifier tmod = new ClipInfo.TimeModifier();
-						tmod.StartTime = end.Reader.ReadSingle();
-						tmod.Duration = end.Reader.ReadSingle();
-						tmod.FrameRate = end.Reader.ReadSingle();
+						tmod.StartTime = stream.Reader.ReadSingle();
+						tmod.Duration = stream.Reader.ReadSingle();
+						tmod.FrameRate = stream.Reader.ReadSingle();
 						mod = tmod;
 						break;
 
 					case("CONT"):
 						ClipInfo.ContrastModifier cmod = new ClipInfo.ContrastModifier();
-						float cconst = end.Reader.ReadSingle();
-						int cindex = end.Reader.ReadVariableIndex();
+						float cconst = stream.Reader.ReadSingle();
+						int cindex = stream.Reader.ReadVariableIndex();
 						cmod.Contrast = CreateVariableDouble(cconst, cindex);
 						mod = cmod;
 						break;
 
 					case("BRIT"):
 						ClipInfo.BrightnessModifier bmod = new ClipInfo.BrightnessModifier();
-						float bconst = end.Reader.ReadSingle();
-						int bindex = end.Reader.ReadVariableIndex();
+						float bconst = stream.Reader.ReadSingle();
+						int bindex = stream.Reader.ReadVariableIndex();
 						bmod.Brightness = CreateVariableDouble(bconst, bindex);
 						mod = bmod;
 						break;
 
 					case("SATR"):
 						ClipInfo.SaturationModifier smod = new ClipInfo.SaturationModifier();
-						float sconst = end.Reader.ReadSingle();
-						int sindex = end.Reader.ReadVariableIndex();
+						float sconst = stream.Reader.ReadSingle();
+						int sindex = stream.Reader.ReadVariableIndex();
 						smod.Saturation = CreateVariableDouble(sconst, sindex);
 						mod = smod;
 						break;
 
 					case("HUE "):
 						ClipInfo.HueRotationModifier hmod = new ClipInfo.HueRotationModifier();
-						float hconst = end.Reader.ReadSingle();
-						int hindex = end.Reader.ReadVariableIndex();
+						float hconst = stream.Reader.ReadSingle();
+						int hindex = stream.Reader.ReadVariableIndex();
 						hmod.HueRotation = CreateVariableDouble(hconst, hindex);
 						mod = hmod;
 						break;
 
 					case("GAMM"):
 						ClipInfo.GammaCorrectionModifier gmod = new ClipInfo.GammaCorrectionModifier();
-						float gconst = end.Reader.ReadSingle();
-						int gindex = end.Reader.ReadVariableIndex();
+						float gconst = stream.Reader.ReadSingle();
+						int gindex = stream.Reader.ReadVariableIndex();
 						gmod.GammaCorrection = CreateVariableDouble(gconst, gindex);
 						mod = gmod;
 						break;
 
 					case("NEGA"):
 						ClipInfo.NegativeModifier nmod = new ClipInfo.NegativeModifier();
-						nmod.Enabled = end.Reader.ReadUInt16() != 0;
+						nmod.Enabled = stream.Reader.ReadUInt16() != 0;
 						mod = nmod;
 						break;
 
 					case("IFLT"):
 						ClipInfo.PluginImageModifier imod = new ClipInfo.PluginImageModifier();
-						imod.ImagePlugin = end.Reader.ReadPluginData();
+						imod.ImagePlugin = stream.Reader.ReadPluginData();
 						mod = imod;
 						break;
 
 					case("PFLT"):
 						ClipInfo.PluginPixelModifier pmod = new ClipInfo.PluginPixelModifier();
-						pmod.PixelPlugin = end.Reader.ReadPluginData();
+						pmod.PixelPlugin = stream.Reader.ReadPluginData();
 						mod = pmod;
 						break;
 
@@ -172,12 +172,12 @@ namespace LWLoader.ObjectFile.Internal
 		/// <summary>
 		/// A still clip holds only a file name.
 		/// </summary>
-		private ClipInfo LoadStiilClip(ChunkInfo chunk)
+		private ClipInfo LoadStillClip(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				StillClipInfo clip = new StillClipInfo();
-				clip.FileName = end.Reader.ReadFileName();
+				clip.FileName = stream.Reader.ReadFileName();
 				return clip;
 			}
 		}
@@ -188,39 +188,39 @@ namespace LWLoader.ObjectFile.Internal
 		/// </summary>
 		private ClipInfo LoadSequenceClip(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				SequenceClipInfo clip = new SequenceClipInfo();
-				clip.NumDigits = end.Reader.ReadByte();
-				clip.Flags = (SequenceClipInfo.SequenceClipFlags)end.Reader.ReadByte();
-				clip.Offset = end.Reader.ReadInt16();
-				clip.Reserved = end.Reader.ReadUInt16();
-				clip.Start = end.Reader.ReadInt16();
-				clip.End = end.Reader.ReadInt16();
-				clip.Prefix = end.Reader.ReadFileName();
-				clip.Suffix = end.Reader.ReadString();
+				clip.NumDigits = stream.Reader.ReadByte();
+				clip.Flags = (SequenceClipInfo.SequenceClipFlags)stream.Reader.ReadByte();
+				clip.Offset = stream.Reader.ReadInt16();
+				clip.Reserved = stream.Reader.ReadUInt16();
+				clip.Start = stream.Reader.ReadInt16();
+				clip.End = stream.Reader.ReadInt16();
+				clip.Prefix = stream.Reader.ReadFileName();
+				clip.Suffix = stream.Reader.ReadString();
 				return clip;
 			}
 		}
 
 		private ClipInfo LoadAnimationClip(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				AnimationClipInfo clip = new AnimationClipInfo();
-				clip.FileName = end.Reader.ReadFileName();
-				clip.PluginData = end.Reader.ReadPluginData();
+				clip.FileName = stream.Reader.ReadFileName();
+				clip.PluginData = stream.Reader.ReadPluginData();
 				return clip;
 			}
 		}
 
 		private ClipInfo LoadReferenceClip(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				ReferenceClipInfo clip = new ReferenceClipInfo();
-				clip.ReferenceIndex = end.Reader.ReadUInt32();
-				clip.Name = end.Reader.ReadString();
+				clip.ReferenceIndex = stream.Reader.ReadUInt32();
+				clip.Name = stream.Reader.ReadString();
 				return clip;
 			}
 		}
@@ -230,12 +230,12 @@ namespace LWLoader.ObjectFile.Internal
 		/// </summary>
 		private ClipInfo LoadColorCyclingStillClip(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				ColorCyclingStillClipInfo clip = new ColorCyclingStillClipInfo();
-				clip.Low = end.Reader.ReadInt16();
-				clip.High = end.Reader.ReadInt16();
-				clip.FileName = end.Reader.ReadFileName();
+				clip.Low = stream.Reader.ReadInt16();
+				clip.High = stream.Reader.ReadInt16();
+				clip.FileName = stream.Reader.ReadFileName();
 				return clip;
 			}
 		}

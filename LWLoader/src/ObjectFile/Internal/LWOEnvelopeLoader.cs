@@ -23,14 +23,14 @@ namespace LWLoader.ObjectFile.Internal
 
 		public IndexedEnvelopeInfo Load(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				// The envelope index precedes all sub-chunks.
-				_envelope.Index = end.Reader.ReadUInt16();
+				_envelope.Index = stream.Reader.ReadUInt16();
 
-				while(!end.Reader.Ended)
+				while(!stream.Reader.Ended)
 				{
-					ChunkInfo sub = end.Reader.ReadSubChunk();
+					ChunkInfo sub = stream.Reader.ReadSubChunk();
 
 					switch(sub.ChunkType.Name)
 					{
@@ -68,17 +68,17 @@ namespace LWLoader.ObjectFile.Internal
 
 			for(int i=0; i<num; i++)
 			{
-				EnvelopeInfo.KeyFrame nextFrame = (EnvelopeInfo.KeyFrame)_keyFrameList[i];
+				EnvelopeInfo.KeyFrame frame = (EnvelopeInfo.KeyFrame)_keyFrameList[i];
 				SpanInfo s = (SpanInfo)_spanList[i];
 
-				nextFrame.Shape = s.Shape;
+				frame.Shape = s.Shape;
 
 				switch(s.Shape)
 				{
 					case(EnvelopeInfo.ShapeType.TCB):
-						nextFrame.Param0 = s.Params[0];
-						nextFrame.Param1 = s.Params[1];
-						nextFrame.Param2 = s.Params[2];
+						frame.Param0 = s.Params[0];
+						frame.Param1 = s.Params[1];
+						frame.Param2 = s.Params[2];
 						break;
 
 					case(EnvelopeInfo.ShapeType.Hermite):
@@ -86,45 +86,45 @@ namespace LWLoader.ObjectFile.Internal
 						// the value change from the previous key; the first key keeps zero.
 						if(s.Params.Length > 1)
 						{
-							nextFrame.Param3 = s.Params[0];
-							nextFrame.Param4 = s.Params[1];
+							frame.Param3 = s.Params[0];
+							frame.Param4 = s.Params[1];
 						}
 						else if(i != 0)
 						{
 							EnvelopeInfo.KeyFrame last = (EnvelopeInfo.KeyFrame)_keyFrameList[i-1];
-							nextFrame.Param3 = nextFrame.Value - last.Value;
-							nextFrame.Param4 = 0;
+							frame.Param3 = frame.Value - last.Value;
+							frame.Param4 = 0;
 						}
 						break;
 
 					case(EnvelopeInfo.ShapeType.Bezier):
-						nextFrame.Param3 = s.Params[0];
-						nextFrame.Param4 = s.Params[1];
+						frame.Param3 = s.Params[0];
+						frame.Param4 = s.Params[1];
 						break;
 
 					case(EnvelopeInfo.ShapeType.Line):
 						if(s.Params.Length > 1)
 						{
-							nextFrame.Param3 = s.Params[0];
-							nextFrame.Param4 = s.Params[1];
+							frame.Param3 = s.Params[0];
+							frame.Param4 = s.Params[1];
 						}
 						else if(i != 0)
 						{
 							EnvelopeInfo.KeyFrame last = (EnvelopeInfo.KeyFrame)_keyFrameList[i-1];
-							nextFrame.Param3 = nextFrame.Value - last.Value;
-							nextFrame.Param4 = 0;
+							frame.Param3 = frame.Value - last.Value;
+							frame.Param4 = 0;
 						}
 						break;
 
 					case(EnvelopeInfo.ShapeType.Bezier2):
-						nextFrame.Param0 = s.Params[0];
-						nextFrame.Param1 = s.Params[1];
-						nextFrame.Param2 = s.Params[2];
-						nextFrame.Param3 = s.Params[3];
+						frame.Param0 = s.Params[0];
+						frame.Param1 = s.Params[1];
+						frame.Param2 = s.Params[2];
+						frame.Param3 = s.Params[3];
 						break;
 				}
 
-				keyFrame[i] = nextFrame;
+				keyFrame[i] = frame;
 			}
 
 			// Tangents cover each pair of neighbouring keys, so an envelope with zero or one key
@@ -236,10 +236,10 @@ namespace LWLoader.ObjectFile.Internal
 
 		private void LoadKey(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
-				float time = end.Reader.ReadSingle();
-				float value = end.Reader.ReadSingle();
+				float time = stream.Reader.ReadSingle();
+				float value = stream.Reader.ReadSingle();
 
 				EnvelopeInfo.KeyFrame key = new EnvelopeInfo.KeyFrame();
 				key.Time = time;
@@ -250,11 +250,11 @@ namespace LWLoader.ObjectFile.Internal
 
 		private void LoadSpan(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				SpanInfo info = new SpanInfo();
 
-				switch(end.Reader.ReadFourCC().Name)
+				switch(stream.Reader.ReadFourCC().Name)
 				{
 					case("TCB "): info.Shape = EnvelopeInfo.ShapeType.TCB; break;
 					case("HERM"): info.Shape = EnvelopeInfo.ShapeType.Hermite; break;
@@ -267,12 +267,12 @@ namespace LWLoader.ObjectFile.Internal
 
 				// Every remaining 4-byte field is a float parameter; a trailing part shorter than
 				// 4 bytes is ignored.
-				int num = (int)((end.Reader.BaseStream.Length - end.Reader.BaseStream.Position) / 4);
+				int num = (int)((stream.Reader.BaseStream.Length - stream.Reader.BaseStream.Position) / 4);
 				info.Params = new float[num];
 
 				for(int i=0; i<num; i++)
 				{
-					info.Params[i] = end.Reader.ReadSingle();
+					info.Params[i] = stream.Reader.ReadSingle();
 				}
 
 				_spanList.Add(info);
@@ -281,42 +281,42 @@ namespace LWLoader.ObjectFile.Internal
 
 		private void LoadName(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
-				_envelope.Name = end.Reader.ReadString();
+				_envelope.Name = stream.Reader.ReadString();
 			}
 		}
 
 		private void LoadShapeType(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
-				_envelope.Format = (IndexedEnvelopeInfo.FormatType)end.Reader.ReadByte();
-				_envelope.Type = (IndexedEnvelopeInfo.EnvelopeType)end.Reader.ReadByte();
+				_envelope.Format = (IndexedEnvelopeInfo.FormatType)stream.Reader.ReadByte();
+				_envelope.Type = (IndexedEnvelopeInfo.EnvelopeType)stream.Reader.ReadByte();
 			}
 		}
 
 		private void LoadPre(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
 				if(_pre_loaded)
 				{
-					_envelope.PostBehaviors = (EnvelopeInfo.Behavior)end.Reader.ReadUInt16();
+					_envelope.PostBehaviors = (EnvelopeInfo.Behavior)stream.Reader.ReadUInt16();
 				}
 				else
 				{
 					_pre_loaded = true;
-					_envelope.PreBehaviors = (EnvelopeInfo.Behavior)end.Reader.ReadUInt16();
+					_envelope.PreBehaviors = (EnvelopeInfo.Behavior)stream.Reader.ReadUInt16();
 				}
 			}
 		}
 
 		private void LoadPost(ChunkInfo chunk)
 		{
-			using(LWOChunkWrapper end = CreateChunkWrapper(chunk))
+			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{
-				_envelope.PostBehaviors = (EnvelopeInfo.Behavior)end.Reader.ReadUInt16();
+				_envelope.PostBehaviors = (EnvelopeInfo.Behavior)stream.Reader.ReadUInt16();
 			}
 		}
 	}

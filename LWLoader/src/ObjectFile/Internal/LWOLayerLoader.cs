@@ -206,15 +206,15 @@ namespace LWLoader.ObjectFile.Internal
 					ushort n = stream.Reader.ReadUInt16();
 					// The top 6 bits of the count word are flags and the low 10 bits are the
 					// vertex count; 0x8403 gives flag 33 and 3 vertices.
-					pol.Flag = (ushort)((0xfc00 & n) >> 10);
-					int count = (int)(n & 0x3ff);
-					ArrayList indecies = new ArrayList();
+					pol.Flag = (0xfc00 & n) >> 10;
+					int count = n & 0x3ff;
+					ArrayList indices = new ArrayList();
 					for(int i = 0; i < count; i++)
 					{
 						int index = stream.Reader.ReadVariableIndex();
-						indecies.Add(index);
+						indices.Add(index);
 					}
-					pol.PointIndexList = (int[])indecies.ToArray(typeof(int));
+					pol.PointIndexList = (int[])indices.ToArray(typeof(int));
 
 					polygonList.Add(pol);
 				}
@@ -258,7 +258,7 @@ namespace LWLoader.ObjectFile.Internal
 			_currentPolygonSet.PolygonTagList.Add(tag);
 		}
 
-		public void LoadBoundingBos(ChunkInfo chunk)
+		public void LoadBoundingBox(ChunkInfo chunk)
 		{
 			using(LWOChunkWrapper stream = CreateChunkWrapper(chunk))
 			{

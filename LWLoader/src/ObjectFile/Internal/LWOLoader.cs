@@ -84,7 +84,7 @@ namespace LWLoader.ObjectFile.Internal
 			// have somewhere to go.
 			LWOLayerLoader layerLoader = new LWOLayerLoader(this);
 			bool isFirstLayer = true;
-			ArrayList postPoint = new ArrayList();
+			ArrayList secondPassChunks = new ArrayList();
 			// Envelopes are loaded in a first pass, before every other chunk, and the rest are
 			// kept in file order for the second pass.
 			while(!r.Ended)
@@ -96,12 +96,12 @@ namespace LWLoader.ObjectFile.Internal
 						LoadEnvelope(info);
 						break;
 					default:
-						postPoint.Add(info);
+						secondPassChunks.Add(info);
 						break;
 				}
 			}
 
-			foreach(ChunkInfo info in postPoint)
+			foreach(ChunkInfo info in secondPassChunks)
 			{
 				switch(info.ChunkType.Name)
 				{
@@ -131,7 +131,7 @@ namespace LWLoader.ObjectFile.Internal
 						layerLoader.LoadPoint(info);
 						break;
 					case "BBOX":
-						layerLoader.LoadBoundingBos(info);
+						layerLoader.LoadBoundingBox(info);
 						break;
 					case "POLS":
 						layerLoader.LoadPolygon(info);
@@ -173,8 +173,7 @@ namespace LWLoader.ObjectFile.Internal
 		private void LoadEnvelope(ChunkInfo chunk)
 		{
 			LWOEnvelopeLoader loader = new LWOEnvelopeLoader(this);
-			IndexedEnvelopeInfo env = loader.Load(chunk);
-			Mesh.EnvelopeList.Add(env);
+			Mesh.EnvelopeList.Add(loader.Load(chunk));
 		}
 
 		private void LoadTags(ChunkInfo chunk)

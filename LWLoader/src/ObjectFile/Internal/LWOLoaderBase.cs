@@ -46,7 +46,7 @@ namespace LWLoader.ObjectFile.Internal
 
 			public void Dispose()
 			{
-				((IDisposable)Reader).Dispose();
+				Reader.Dispose();
 			}
 
 			#endregion

@@ -71,9 +71,7 @@ namespace LWLoader.ObjectFile.Internal
 		/// <returns>ファイルパス</returns>
 		public FileName ReadFileName()
 		{
-			FileName fileName = new FileName(ReadString());
-
-			return fileName;
+			return new FileName(ReadString());
 		}
 
 		public PluginInfo ReadPluginData()
@@ -156,9 +154,7 @@ namespace LWLoader.ObjectFile.Internal
 			if(data.Length != size)
 				throw new EndOfStreamException();
 			SkipPad(size);
-			ChunkInfo info = new ChunkInfo(type, data);
-
-			return info;
+			return new ChunkInfo(type, data);
 		}
 
 		/// <summary>
@@ -174,9 +170,7 @@ namespace LWLoader.ObjectFile.Internal
 			if(data.Length != size)
 				throw new EndOfStreamException();
 			SkipPad(size);
-			ChunkInfo info = new ChunkInfo(type, data);
-
-			return info;
+			return new ChunkInfo(type, data);
 		}
 
 		/// <summary>

@@ -201,7 +201,7 @@ namespace LWLoader.ObjectFile.Internal
 					case "AXIS": procedural.ProceduralAxis = (SurfaceInfo.BlockInfo.AxisType)chunkWrapper.Reader.ReadUInt16(); break;
 
 					case "VALU":
-						// The size includes the 4-byte envelope index: 12 bytes hold 1 float and
+						// The size includes the 8-byte chunk header: 12 bytes hold 1 float and
 						// 20 bytes hold 3 floats. Any other size leaves BaseValue as it was
 						// before.
 						switch ( chunk.Size )
@@ -247,7 +247,7 @@ namespace LWLoader.ObjectFile.Internal
 				this._block.OrdinalBytes = chunkWrapper.Reader.ReadOrdinalBytes();
 				// Casts the ID value of the header chunk straight to BlockType, so the BlockType
 				// values have to equal the numeric values of the IMAP, PROC, GRAD and SHDR IDs.
-				this._block.Type = (SurfaceInfo.BlockInfo.BlockType)(int)chunk.ChunkType.Value;
+				this._block.Type = (SurfaceInfo.BlockInfo.BlockType)chunk.ChunkType.Value;
 
 				// Only the listed header sub-chunks are read; all others are skipped.
 				while ( !chunkWrapper.Reader.Ended )
@@ -277,12 +277,12 @@ namespace LWLoader.ObjectFile.Internal
 					case "CHAN":
 					// CHAN and TYPE both hold a four-character code whose numeric value is cast
 					// directly to ChannelType.
-					case "TYPE":		this._block.Channel		= (SurfaceInfo.BlockInfo.ChannelType)(int)chunkWrapper.Reader.ReadFourCC().Value;				break;
+					case "TYPE":		this._block.Channel		= (SurfaceInfo.BlockInfo.ChannelType)chunkWrapper.Reader.ReadFourCC().Value;				break;
 					case "OPAC":
 						this._block.OpacityMode													= (SurfaceInfo.BlockInfo.OpacityType)chunkWrapper.Reader.ReadUInt16();
 						float opacity															= chunkWrapper.Reader.ReadSingle();
-						int opacityEnvelopleIndex												= chunkWrapper.Reader.ReadVariableIndex();
-						this._block.Opacity														= this.CreateVariableDouble(opacity, opacityEnvelopleIndex);
+						int opacityEnvelopeIndex												= chunkWrapper.Reader.ReadVariableIndex();
+						this._block.Opacity														= this.CreateVariableDouble(opacity, opacityEnvelopeIndex);
 						break;
 					case "ENAB":		this._block.Enabled		= chunkWrapper.Reader.ReadUInt16() != 0;										break;
 					case "AXIS":		this._block.DisplacementAxis = (SurfaceInfo.BlockInfo.AxisType)chunkWrapper.Reader.ReadUInt16();		break;

@@ -87,9 +87,7 @@ namespace LWLoader.ObjectFile.Internal
 				}
 			}
 
-			SurfaceInfo surfaceInfo = this.ToSurfaceInfo();
-
-			return surfaceInfo;
+			return this.ToSurfaceInfo();
 		}
 
 		#region LoadChunk
@@ -110,8 +108,7 @@ namespace LWLoader.ObjectFile.Internal
 		private void LoadBlock(ChunkInfo chunk)
 		{
 			LWOSurfaceBlockLoader blockLoader = new LWOSurfaceBlockLoader(this);
-			SurfaceInfo.BlockInfo blockInfo = blockLoader.Load(chunk);
-			this._surface.BlockList.Add(blockInfo);
+			this._surface.BlockList.Add(blockLoader.Load(chunk));
 		}
 
 		#endregion // LoadChunk
