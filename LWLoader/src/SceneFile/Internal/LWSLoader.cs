@@ -31,9 +31,9 @@ namespace LWLoader.SceneFile.Internal
 		/// </summary>
 		public SceneInfo Load(Stream stream)
 		{
-			using (LWSStreamReader binReader = new LWSStreamReader(stream, this.Encoding))
+			using (LWSStreamReader reader = new LWSStreamReader(stream, this.Encoding))
 			{
-				this.parser.Parse(binReader);
+				this.parser.Parse(reader);
 			}
 
 			return parser.GetSceneInfo();

@@ -11,7 +11,7 @@ namespace LWLoader.SceneFile.Internal {
 			item.ItemIndex = new ItemIndex(ItemCount);
 			ItemList.Add(item);
 			if (CurrentItem == null) {
-				AddHander(BlockHanderType.Item);
+				AddHandler(BlockHandlerType.Item);
 			}
 			CurrentItem = item;
 		}
@@ -23,7 +23,7 @@ namespace LWLoader.SceneFile.Internal {
 			Fog.MaxAmoumt = new VariableDouble(1);
 			Fog.BackdropFog = false;
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void AddCamera(string[] tokens) {
 			var cam = new CameraInfo();
 			InitItem(cam);
@@ -37,14 +37,14 @@ namespace LWLoader.SceneFile.Internal {
 			cam.FocalDistance = new VariableDouble(1);
 			cam.LensFStop = new VariableDouble(4);
 			if (CurrentCamera == null) {
-				AddHander(BlockHanderType.Camera);
+				AddHandler(BlockHandlerType.Camera);
 			}
 			CurrentCamera = cam;
 		}
 		/// <summary>
 		/// A bone belongs to the object loaded last; bone numbers in the file count within it.
 		/// </summary>
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void AddBone(string[] tokens) {
 			var bone = new BoneInfo();
 			InitItem(bone);
@@ -55,11 +55,11 @@ namespace LWLoader.SceneFile.Internal {
 			bone.Strength = 1;
 			bone.ScaleStrength = 1;
 			if (CurrentBone == null) {
-				AddHander(BlockHanderType.Bone);
+				AddHandler(BlockHandlerType.Bone);
 			}
 			CurrentBone = bone;
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void PivotPosition(string[] tokens) {
 			CurrentItem.PivotPosition = new Double3(
 				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),

@@ -11,15 +11,15 @@ namespace LWLoader.SceneFile.Internal {
 		/// keyword itself.
 		/// </summary>
 		[AttributeUsage(AttributeTargets.Method)]
-		private sealed class BlockHanderAttribute : Attribute {
-			public readonly BlockHanderType Type;
+		private sealed class BlockHandlerAttribute : Attribute {
+			public readonly BlockHandlerType Type;
 
-			public BlockHanderAttribute(BlockHanderType type) {
+			public BlockHandlerAttribute(BlockHandlerType type) {
 				this.Type = type;
 			}
 		}
 
-		private enum BlockHanderType {
+		private enum BlockHandlerType {
 			Default,
 			Item,
 			Object,
@@ -83,12 +83,12 @@ namespace LWLoader.SceneFile.Internal {
 
 		public Parser() {
 			// Only public instance methods are scanned, so a handler made private or static is
-			// never registered. Methods are only grouped here; they become callable once AddHander
+			// never registered. Methods are only grouped here; they become callable once AddHandler
 			// runs for their category.
 			MethodInfo[] list = typeof(Parser).GetMethods(BindingFlags.Public | BindingFlags.Instance);
 			foreach (MethodInfo info in list) {
-				if (Attribute.IsDefined(info, typeof(BlockHanderAttribute))) {
-					var attr = Attribute.GetCustomAttribute(info, typeof(BlockHanderAttribute)) as BlockHanderAttribute;
+				if (Attribute.IsDefined(info, typeof(BlockHandlerAttribute))) {
+					var attr = Attribute.GetCustomAttribute(info, typeof(BlockHandlerAttribute)) as BlockHandlerAttribute;
 					if (!HandlerMethodList.ContainsKey(attr.Type)) {
 						HandlerMethodList.Add(attr.Type, new ArrayList());
 					}
@@ -129,7 +129,7 @@ namespace LWLoader.SceneFile.Internal {
 		/// nothing. Without the removal, Hashtable.Add would throw on the repeated names. For the
 		/// same reason, method names must be unique across all categories.
 		/// </summary>
-		private void AddHander(BlockHanderType type) {
+		private void AddHandler(BlockHandlerType type) {
 			if (HandlerMethodList.ContainsKey(type)) {
                 var list = HandlerMethodList[type] as ArrayList;
 				foreach (MethodInfo info in list) {
@@ -165,7 +165,7 @@ namespace LWLoader.SceneFile.Internal {
 			// The first object registers the object keywords, and later objects reuse them. Every
 			// object keyword after this applies to this object until the next one is created.
 			if (CurrentObject == null) {
-				AddHander(BlockHanderType.Object);
+				AddHandler(BlockHandlerType.Object);
 			}
 			CurrentObject = obj;
 		}
@@ -326,8 +326,7 @@ namespace LWLoader.SceneFile.Internal {
 					var tcb1 = new double[3] { key1.Param0, -key1.Param1, key1.Param2 };
 					double h0;
 					if (i > 0) {
-						var temp = keys[i-1];
-						h0 = CalcTCBParam(tcb0, temp, key0, key1);
+						h0 = CalcTCBParam(tcb0, keys[i-1], key0, key1);
 					} else {
 						// The first key has no earlier neighbour, so only this segment's change is
 						// used. Values 0 to 10 with all parameters 0 give h0 = 10; tension 0.5
@@ -336,8 +335,7 @@ namespace LWLoader.SceneFile.Internal {
 					}
 					double h1;
 					if (i + 2 < len) {
-						var temp = keys[i+2];
-						h1 = CalcTCBParam(tcb1, key0, key1, temp);
+						h1 = CalcTCBParam(tcb1, key0, key1, keys[i+2]);
 					} else {
 						h1 = (key1.Value - key0.Value) * (1 - tcb1[0]) * (1 + tcb1[1] * tcb1[2]);
 					}
@@ -355,12 +353,10 @@ namespace LWLoader.SceneFile.Internal {
 					key0.Param4 = key1.Value - key0.Value;
 					key1.Param3 = key1.Value - key0.Value;
 					if (i > 0) {
-						var temp = keys[i-1];
-						key0.Param4 *= (key1.Time - temp.Time) / delta;
+						key0.Param4 *= (key1.Time - keys[i-1].Time) / delta;
 					}
 					if (i + 2 < len) {
-						var temp = keys[i+2];
-						key1.Param3 *= (temp.Time - key0.Time) / delta;
+						key1.Param3 *= (keys[i+2].Time - key0.Time) / delta;
 					}
 					break;
 			}
@@ -379,41 +375,41 @@ namespace LWLoader.SceneFile.Internal {
 			return a * (keys[1].Value - keys[0].Value) + b * (keys[2].Value - keys[1].Value);
 		}
 
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void FirstFrame(string[] tokens) {
 			_FirstFrame = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void LastFrame(string[] tokens) {
 			_LastFrame = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void FrameStep(string[] tokens) {
 			_FrameStep = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void PreviewFirstFrame(string[] tokens) {
 			_PreviewFirstFrame = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void PreviewLastFrame(string[] tokens) {
 			_PreviewLastFrame = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void PreviewFrameStep(string[] tokens) {
 			_PreviewFrameStep = int.Parse(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void FramesPerSecond(string[] tokens) {
 			_FPS = double.Parse(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void AddNullObject(string[] tokens) {
 			NullObjectInfo obj = new NullObjectInfo();
 			InitItem(obj);
 			InitObject(obj);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void LoadObjectLayer(string[] tokens) {
 			var obj = new MeshObjectInfo();
 			InitItem(obj);
@@ -422,7 +418,7 @@ namespace LWLoader.SceneFile.Internal {
 			obj.LayerNo = int.Parse(tokens[1]) - 1;
 			InitObject(obj);
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void AddLight(string[] tokens) {
 			var lit = new LightInfo();
 			InitItem(lit);
@@ -442,15 +438,15 @@ namespace LWLoader.SceneFile.Internal {
 			// Lights use the same lazy registration as objects, and light keywords write to the
 			// latest light.
 			if (CurrentLight == null) {
-				AddHander(BlockHanderType.Light);
+				AddHandler(BlockHandlerType.Light);
 			}
 			CurrentLight = lit;
 		}
-		[BlockHanderAttribute(BlockHanderType.Default)]
+		[BlockHandlerAttribute(BlockHandlerType.Default)]
 		public void BoneFalloffType(string[] tokens) {
 			CurrentBoneFalloffType = Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void PivotRotation(string[] tokens) {
 			Double3 rotation = new Double3(
 				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),
@@ -461,141 +457,139 @@ namespace LWLoader.SceneFile.Internal {
 			// 1.5708.
 			CurrentItem.PivotRotation = (Math.PI / 180.0) * rotation;
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void ParentItem(string[] tokens) {
 			// The token is hexadecimal, so "1A" is 26. The resulting ItemIndex is a per-kind
 			// number until the link pass at the end of Parse.
-			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
-			CurrentItem.ParentItemIndex = temp.Index;
-			BoneObjectList[(CurrentItem, nameof(ItemInfo.ParentItemIndex))] = temp.BoneTargetObjectIndex;
+			var parent = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
+			CurrentItem.ParentItemIndex = parent.Index;
+			BoneObjectList[(CurrentItem, nameof(ItemInfo.ParentItemIndex))] = parent.BoneTargetObjectIndex;
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void TargetItem(string[] tokens) {
-			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
-			CurrentItem.RotationTarget = temp.Index;
-			BoneObjectList[(CurrentItem, nameof(ItemInfo.RotationTarget))] = temp.BoneTargetObjectIndex;
+			var target = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
+			CurrentItem.RotationTarget = target.Index;
+			BoneObjectList[(CurrentItem, nameof(ItemInfo.RotationTarget))] = target.BoneTargetObjectIndex;
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void HController(string[] tokens) {
 			CurrentItem.HeadController = (ItemInfo.RotationControllerType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void PController(string[] tokens) {
 			CurrentItem.PitchController = (ItemInfo.RotationControllerType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void BController(string[] tokens) {
 			CurrentItem.BankController = (ItemInfo.RotationControllerType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void HJointStiffness(string[] tokens) {
 			CurrentItem.JointStiffness.X = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void PJointStiffness(string[] tokens) {
 			CurrentItem.JointStiffness.Y = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void BJointStiffness(string[] tokens) {
 			CurrentItem.JointStiffness.Z = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void PathAlignLookAhead(string[] tokens) {
 			CurrentItem.PathAlignLookAhead = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void FullTimeIK(string[] tokens) {
 			CurrentItem.FullTimeIK = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void GoalStrength(string[] tokens) {
 			CurrentItem.GoalStrength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void MatchGoalOrientation(string[] tokens) {
 			CurrentItem.MatchGoalOrientation = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void KeepGoalWithinReach(string[] tokens) {
 			CurrentItem.KeepGoalWithinReach = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void IKAnchor(string[] tokens) {
 			CurrentItem.IKAnchor = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void SchematicPosition(string[] tokens) {
 			// do nothing
 		}
-		[BlockHanderAttribute(BlockHanderType.Item)]
+		[BlockHandlerAttribute(BlockHandlerType.Item)]
 		public void LockedChannels(string[] tokens) {
 			// do nothing
 		}
 
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void ExcludeLight(string[] tokens) {
 			// Each keyword appends one entry, growing the array by one. Repeats are kept.
-			var temp = new NativeItemIndexInfo(Convert.ToUInt32(tokens[1], 16));
 			var list = new ItemIndex[CurrentObject.ExcludeLightList.Length + 1];
 			Array.Copy(CurrentObject.ExcludeLightList, list, CurrentObject.ExcludeLightList.Length);
-			list[CurrentObject.ExcludeLightList.Length] = temp.Index;
+			list[CurrentObject.ExcludeLightList.Length] = new NativeItemIndexInfo(Convert.ToUInt32(tokens[1], 16)).Index;
 			CurrentObject.ExcludeLightList = list;
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void ObjectMotion(string[] tokens, IBlockReader reader) {
 			LoadMotion(CurrentObject, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void ShadowOptions(string[] tokens) {
 			CurrentObject.ShadowOptions = (ObjectInfo.ShadowOptionsType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void MorphAmount(string[] tokens, IBlockReader reader) {
 			CurrentObject.MorphAmount = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void MorphTarget(string[] tokens) {
-			var temp = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16));
-			CurrentObject.MorphTarget = temp.Index;
+			CurrentObject.MorphTarget = new NativeItemIndexInfo(Convert.ToInt32(tokens[1], 16)).Index;
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void MorphSurfaces(string[] tokens) {
 			CurrentObject.MorphSurfaces = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void MTSEMorphing(string[] tokens) {
 			CurrentObject.MTSEMorphing = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void ObjectDissolve(string[] tokens, IBlockReader reader) {
 			CurrentObject.ObjectDissolve = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void DistanceDissolve(string[] tokens) {
 			CurrentObject.DistanceDissolve = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void MaxDissolveDistance(string[] tokens) {
 			CurrentObject.MaxDissolveDistance = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Object)]
+		[BlockHandlerAttribute(BlockHandlerType.Object)]
 		public void PolygonSize(string[] tokens, IBlockReader reader) {
 			CurrentObject.PolygonSize = LoadVariableDouble(tokens, reader);
 		}
 
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneName(string[] tokens) {
 			CurrentBone.Name = tokens[1];
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneMotion(string[] tokens, IBlockReader reader) {
 			LoadMotion(CurrentBone, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneActive(string[] tokens) {
 			CurrentBone.Active = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneRestDirection(string[] tokens) {
 			Double3 rest = new Double3(
 				Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture),
@@ -605,139 +599,139 @@ namespace LWLoader.SceneFile.Internal {
 			// Converted from degrees to radians like the pivot rotation.
 			CurrentBone.RestDirection = (Math.PI / 180.0) * rest;
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneWeightMapName(string[] tokens) {
 			CurrentBone.WeightMapName = tokens[1];
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneWeightMapOnly(string[] tokens) {
 			CurrentBone.WeightMapOnly = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneNormalization(string[] tokens) {
 			CurrentBone.Normalization = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneRestLength(string[] tokens) {
 			CurrentBone.RestLength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void ScaleBoneStrength(string[] tokens) {
 			CurrentBone.ScaleStrength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneStrength(string[] tokens) {
 			CurrentBone.Strength = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneLimitedRange(string[] tokens) {
 			CurrentBone.LimitedRange = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneMinRange(string[] tokens) {
 			CurrentBone.Range.X = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneMaxRange(string[] tokens) {
 			CurrentBone.Range.Y = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneJointComp(string[] tokens) {
 			CurrentBone.JointComp = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneJointCompParent(string[] tokens) {
 			CurrentBone.JointCompParent = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneMuscleFlex(string[] tokens) {
 			CurrentBone.MuscleFlex = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Bone)]
+		[BlockHandlerAttribute(BlockHandlerType.Bone)]
 		public void BoneMuscleFlexParent(string[] tokens) {
 			CurrentBone.MuscleFlexParent = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightName(string[] tokens) {
 			CurrentLight.Name = tokens[1];
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightMotion(string[] tokens, IBlockReader reader) {
 			LoadMotion(CurrentLight, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightColor(string[] tokens, IBlockReader reader) {
 			CurrentLight.Color = LoadVariableColor(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightIntensity(string[] tokens, IBlockReader reader) {
 			CurrentLight.Intensity = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightType(string[] tokens) {
 			CurrentLight.Type = (LightInfo.LightType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightConeAngle(string[] tokens, IBlockReader reader) {
 			CurrentLight.ConeAngle = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightEdgeAngle(string[] tokens, IBlockReader reader) {
 			CurrentLight.EdgeAngle = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightFalloffType(string[] tokens) {
 			CurrentLight.FalloffType = (LightInfo.LightFallOffType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void LightRange(string[] tokens, IBlockReader reader) {
 			CurrentLight.Range = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void ShadowType(string[] tokens) {
 			CurrentLight.ShadowType = (LightInfo.LightShadowType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void ShadowMapAngle(string[] tokens, IBlockReader reader) {
 			CurrentLight.ShadowMapAngle = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void AffectDiffuse(string[] tokens) {
 			CurrentLight.AffectDiffuse = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void AffectSpecular(string[] tokens) {
 			CurrentLight.AffectSpecular = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void AffectCaustics(string[] tokens) {
 			CurrentLight.AffectCaustics = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Light)]
+		[BlockHandlerAttribute(BlockHandlerType.Light)]
 		public void AffectOpenGL(string[] tokens) {
 			CurrentLight.AffectOpenGL = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void CameraName(string[] tokens) {
 			CurrentCamera.Name = tokens[1];
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void CameraMotion(string[] tokens, IBlockReader reader) {
 			LoadMotion(CurrentCamera, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void ZoomFactor(string[] tokens, IBlockReader reader) {
 			CurrentCamera.ZoomFactor = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void ResolutionMultiplier(string[] tokens) {
 			CurrentCamera.ResolutionMultiplier = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void PixelAspect(string[] tokens) {
 			CurrentCamera.PixelAspect = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void MaskPosition(string[] tokens) {
 			// The four tokens are left, top, right and bottom, not a width and height.
 			CurrentCamera.MaskPosition = Rectangle.FromLTRB(
@@ -747,101 +741,101 @@ namespace LWLoader.SceneFile.Internal {
 				Convert.ToInt32(tokens[4])
 			);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void ApertureHeight(string[] tokens) {
 			CurrentCamera.ApertureHeight = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void Antialiasing(string[] tokens) {
 			CurrentCamera.Antialiasing = (CameraInfo.AntialiasingType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void AdaptiveSampling(string[] tokens) {
 			CurrentCamera.AdaptiveSampling = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void AdaptiveThreshold(string[] tokens) {
 			CurrentCamera.AdaptiveThreshold = Convert.ToDouble(tokens[1], CultureInfo.InvariantCulture);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void MotionBlur(string[] tokens) {
 			CurrentCamera.MotionBlur = (CameraInfo.MotionBlurOptions)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void BlurLength(string[] tokens, IBlockReader reader) {
 			CurrentCamera.BlurLength = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void DepthOfField(string[] tokens) {
 			CurrentCamera.DepthOfField = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void FocalDistance(string[] tokens, IBlockReader reader) {
 			CurrentCamera.FocalDistance = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Camera)]
+		[BlockHandlerAttribute(BlockHandlerType.Camera)]
 		public void LensFStop(string[] tokens, IBlockReader reader) {
 			CurrentCamera.LensFStop = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogType(string[] tokens) {
 			Fog.Type = (FogInfo.FogType)Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMinDist(string[] tokens, IBlockReader reader) {
 			// Both spellings of the keyword are registered; the short one forwards to the long
 			// one.
 			FogMinDistance(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMinDistance(string[] tokens, IBlockReader reader) {
 			Fog.MinDistance = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMaxDist(string[] tokens, IBlockReader reader) {
 			FogMaxDistance(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMaxDistance(string[] tokens, IBlockReader reader) {
 			Fog.MaxDistance = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMinAmount(string[] tokens, IBlockReader reader) {
 			Fog.MinAmount = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void FogMaxAmount(string[] tokens, IBlockReader reader) {
 			Fog.MaxAmoumt = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Fog)]
+		[BlockHandlerAttribute(BlockHandlerType.Fog)]
 		public void BackdropFog(string[] tokens) {
 			Fog.BackdropFog = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Backdrop)]
+		[BlockHandlerAttribute(BlockHandlerType.Backdrop)]
 		public void SolidBackdrop(string[] tokens) {
 			Backdrop.SolidBackdrop = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void FGDissolve(string[] tokens, IBlockReader reader) {
 			Composition.ForegroundDissolve = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void FGFaderAlphaMode(string[] tokens) {
 			Composition.ForegroundFaderAlpha = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void ForegroundKey(string[] tokens) {
 			Composition.ForegroundKey = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void BGImage(string[] tokens) {
 			// do nothing
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void FGImage(string[] tokens) {
 			// do nothing
 		}
-		[BlockHanderAttribute(BlockHanderType.Composition)]
+		[BlockHandlerAttribute(BlockHandlerType.Composition)]
 		public void FGAlphaImage(string[] tokens) {
 			// do nothing
 		}
@@ -849,7 +843,7 @@ namespace LWLoader.SceneFile.Internal {
 		/// Skips every block up to and including the first "EndPlugin". If the file ends first, the
 		/// EndOfStreamException also ends Parse.
 		/// </summary>
-		[BlockHanderAttribute(BlockHanderType.Plugin)]
+		[BlockHandlerAttribute(BlockHandlerType.Plugin)]
 		public void Plugin(string[] tokens, IBlockReader reader) {
 			// 取り敢えずプラグインセクションは無視
 			DataBlock b;
@@ -857,35 +851,35 @@ namespace LWLoader.SceneFile.Internal {
 				b = reader.ReadBlock();
 			} while (b.Name != "EndPlugin");
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void DitherIntensity(string[] tokens) {
 			ImageProcessing.DitherIntensity = Convert.ToInt32(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void AnimatedDither(string[] tokens) {
 			ImageProcessing.AnimatedDither = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void Saturation(string[] tokens, IBlockReader reader) {
 			ImageProcessing.Saturation = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void GlowEffect(string[] tokens) {
 			ImageProcessing.GlowEffect = ParseBool(tokens[1]);
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void GlowIntensity(string[] tokens, IBlockReader reader) {
 			ImageProcessing.GlowIntensity = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.ImageProcessing)]
+		[BlockHandlerAttribute(BlockHandlerType.ImageProcessing)]
 		public void GlowRadius(string[] tokens, IBlockReader reader) {
 			ImageProcessing.GlowRadius = LoadVariableDouble(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.GlobalIllumination)]
+		[BlockHandlerAttribute(BlockHandlerType.GlobalIllumination)]
 		public void AmbientColor(string[] tokens, IBlockReader reader) {
 			GlobalIllumination.AmbientColor = LoadVariableColor(tokens, reader);
 		}
-		[BlockHanderAttribute(BlockHanderType.GlobalIllumination)]
+		[BlockHandlerAttribute(BlockHandlerType.GlobalIllumination)]
 		public void AmbientIntensity(string[] tokens, IBlockReader reader) {
 			GlobalIllumination.AmbientIntensity = LoadVariableDouble(tokens, reader);
 		}
@@ -907,13 +901,13 @@ namespace LWLoader.SceneFile.Internal {
 
 				// Keywords of these categories work from the first block on. Object and light
 				// keywords join only when the first object or light is created.
-				AddHander(BlockHanderType.Default);
-				AddHander(BlockHanderType.Backdrop);
-				AddHander(BlockHanderType.Composition);
-				AddHander(BlockHanderType.Fog);
-				AddHander(BlockHanderType.GlobalIllumination);
-				AddHander(BlockHanderType.ImageProcessing);
-				AddHander(BlockHanderType.Plugin);
+				AddHandler(BlockHandlerType.Default);
+				AddHandler(BlockHandlerType.Backdrop);
+				AddHandler(BlockHandlerType.Composition);
+				AddHandler(BlockHandlerType.Fog);
+				AddHandler(BlockHandlerType.GlobalIllumination);
+				AddHandler(BlockHandlerType.ImageProcessing);
+				AddHandler(BlockHandlerType.Plugin);
 
 				// The loop ends only when the reader throws EndOfStreamException. Blocks whose
 				// name has no registered handler are skipped, and any other exception leaves
@@ -980,8 +974,8 @@ namespace LWLoader.SceneFile.Internal {
 								// reference names.
 								var bone = item as BoneInfo;
 								var owner = bone != null ? bone.TargetObject : (ItemIndex)objectList[((ItemIndex)BoneObjectList[(item, field.Name)]).Index];
-                                var l = boneList[owner.Index] as ArrayList;
-								value = (ItemIndex)l[index.Index];
+                                var bones = boneList[owner.Index] as ArrayList;
+								value = (ItemIndex)bones[index.Index];
 								break;
 							case ItemIndex.IndexType.CameraIndex:
 								value = (ItemIndex)cameraList[index.Index];
@@ -1010,8 +1004,8 @@ namespace LWLoader.SceneFile.Internal {
 										break;
 									case ItemIndex.IndexType.BoneIndex:
 										var bone = item as BoneInfo;
-                                        var l = boneList[bone.TargetObject.Index] as ArrayList;
-										value = (ItemIndex)l[index.Index];
+                                        var bones = boneList[bone.TargetObject.Index] as ArrayList;
+										value = (ItemIndex)bones[index.Index];
 										break;
 									case ItemIndex.IndexType.CameraIndex:
 										value = (ItemIndex)cameraList[index.Index];
@@ -1032,17 +1026,17 @@ namespace LWLoader.SceneFile.Internal {
 				// Builds Children from the resolved parents. ParentItemIndex.Index is used as a
 				// position in ItemList, and each parent lists its children in load order. Items
 				// without a valid parent are added to no list.
-				ArrayList[] al = new ArrayList[ItemCount];
+				ArrayList[] children = new ArrayList[ItemCount];
 				for (int i = 0; i < ItemCount; i++) {
-					al[i] = new ArrayList();
+					children[i] = new ArrayList();
 				}
 				foreach (ItemInfo info in ItemList) {
 					if (info.ParentItemIndex.Valid) {
-						al[info.ParentItemIndex.Index].Add(info.ItemIndex);
+						children[info.ParentItemIndex.Index].Add(info.ItemIndex);
 					}
 				}
 				for (int i = 0; i < ItemCount; i++) {
-					(ItemList[i] as ItemInfo).Children = (ItemIndex[])al[i].ToArray(typeof(ItemIndex));
+					(ItemList[i] as ItemInfo).Children = (ItemIndex[])children[i].ToArray(typeof(ItemIndex));
 				}
 			}
 		}
