@@ -103,7 +103,7 @@ internal class Converter
 		double[] defaultValues = new double[] { 0, 0, 0, 0, 0, 0, 1, 1, 1 };
 		for (int i = 0; i < 9; i++)
 		{
-			envelope[i] = ((object)item.Channels[i] != null) ? item.Channels[i] : LWLoader.EnvelopeInfo.FromConstant(defaultValues[i]);
+			envelope[i] = (item.Channels[i] != null) ? item.Channels[i] : LWLoader.EnvelopeInfo.FromConstant(defaultValues[i]);
 		}
 		retval.Translatation = new Microsoft.DirectX.Vector3((float)envelope[0].GetValue(time), (float)envelope[1].GetValue(time), (float)envelope[2].GetValue(time));
 		retval.Scaling = new Microsoft.DirectX.Vector3((float)envelope[6].GetValue(time), (float)envelope[7].GetValue(time), (float)envelope[8].GetValue(time));

@@ -13,7 +13,7 @@ internal abstract class ExporterBase
 	{
 		msg = msg.Replace("\r\n", "\n");
 		msg = msg.Replace("\r", "\n");
-		string[] l = msg.Split('\n');
+		string[] lines = msg.Split('\n');
 
 		System.Text.StringBuilder indents = new System.Text.StringBuilder();
 		if (_indentLevel > 0)
@@ -22,7 +22,7 @@ internal abstract class ExporterBase
 		}
 
 		string indentString = indents.ToString();
-		foreach (string s in l)
+		foreach (string s in lines)
 		{
 			_outputStream.WriteLine(indentString + s);
 		}
@@ -43,10 +43,10 @@ internal abstract class ExporterBase
 	protected void WriteLineArray(System.Collections.ICollection array)
 	{
 		int i = 0;
-		int l = array.Count - 1;
+		int last = array.Count - 1;
 		foreach (string key in array)
 		{
-			this.WriteLine(key + ((i < l) ? "," : ";"));
+			this.WriteLine(key + ((i < last) ? "," : ";"));
 			++i;
 		}
 	}
@@ -124,10 +124,10 @@ internal abstract class ExporterBase
 			System.Collections.ArrayList faceIndex = new System.Collections.ArrayList();
 			for (int i = 0; i < mesh.SurfaceList.Length; i++)
 			{
-				XSurfaceInfo ss = mesh.SurfaceList[i];
-				for (int j = 0; j < ss.PolygonList.Length; j++)
+				XSurfaceInfo surface = mesh.SurfaceList[i];
+				for (int j = 0; j < surface.PolygonList.Length; j++)
 				{
-					if (ss.PolygonList[j].IndexList.Length > 2)
+					if (surface.PolygonList[j].IndexList.Length > 2)
 					{
 						faceIndex.Add(i.ToString());
 					}

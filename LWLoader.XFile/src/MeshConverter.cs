@@ -16,21 +16,21 @@ internal sealed class MeshConverter : Converter
 		LayerNo = layerNo;
 		XMesh = new XMeshInfo();
 
-		LWO.LayerInfo le = Mesh.LayerList[layerNo];
-		XVertexInfo[] vertexList = new XVertexInfo[le.PointList.Length];
-		for (int i = 0; i < le.PointList.Length; i++)
+		LWO.LayerInfo layer = Mesh.LayerList[layerNo];
+		XVertexInfo[] vertexList = new XVertexInfo[layer.PointList.Length];
+		for (int i = 0; i < layer.PointList.Length; i++)
 		{
-			vertexList[i].Position = ToVector(le.PointList[i].Position);
+			vertexList[i].Position = ToVector(layer.PointList[i].Position);
 		}
 		XMesh.Vertices = vertexList;
 
 		System.Collections.ArrayList list = new System.Collections.ArrayList();
-		foreach (LWO.PolygonSetInfo ss in le.PolygonSetList)
+		foreach (LWO.PolygonSetInfo polygonSet in layer.PolygonSetList)
 		{
-			foreach (LWO.PolygonInfo s in ss.PolygonList)
+			foreach (LWO.PolygonInfo polygon in polygonSet.PolygonList)
 			{
 				XPolygonInfo xpi = new XPolygonInfo();
-				xpi.IndexList = s.PointIndexList;
+				xpi.IndexList = polygon.PointIndexList;
 				list.Add(xpi);
 			}
 		}

@@ -74,9 +74,9 @@ internal sealed class SceneConverter : Converter
 			LWLoader.ObjectFile.MeshInfo mesh = MeshHandler(meshobj.FileName.Name);
 			if(mesh != null)
 			{
-				XMeshInfo me = new MeshConverter(mesh, meshobj.LayerNo).Result;
-				me.Name = frame.Name + "_Mesh_Layer" + meshobj.LayerNo.ToString();
-				lastChild.MeshList = new XMeshInfo[] {me};
+				XMeshInfo xmesh = new MeshConverter(mesh, meshobj.LayerNo).Result;
+				xmesh.Name = frame.Name + "_Mesh_Layer" + meshobj.LayerNo.ToString();
+				lastChild.MeshList = new XMeshInfo[] {xmesh};
 			}
 		}
 

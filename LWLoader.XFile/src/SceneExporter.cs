@@ -130,7 +130,7 @@ template LWAnimationChannelKey {
 		this.WriteLine("0;");
 		this.WriteLine(item.MotionList.Length.ToString() + ";");
 		{
-			System.Collections.ArrayList z_keyframeMatrix = new System.Collections.ArrayList();
+			System.Collections.ArrayList keyList = new System.Collections.ArrayList();
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};4;{1:e},{2:e},{3:e},{4:e};;";
@@ -141,9 +141,9 @@ template LWAnimationChannelKey {
 						   , -key.Motion.Rotatation.Y
 						   , -key.Motion.Rotatation.Z
 					 );
-				z_keyframeMatrix.Add(formatted);
+				keyList.Add(formatted);
 			}
-			this.WriteLineArray(z_keyframeMatrix);
+			this.WriteLineArray(keyList);
 		}
 		this.WriteLineCloseBracket(footer);
 	}
@@ -156,7 +156,7 @@ template LWAnimationChannelKey {
 		this.WriteLine("1;");
 		this.WriteLine(item.MotionList.Length.ToString() + ";");
 		{
-			System.Collections.ArrayList z_keyframeMatrix = new System.Collections.ArrayList();
+			System.Collections.ArrayList keyList = new System.Collections.ArrayList();
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};3;{1:e},{2:e},{3:e};;";
@@ -166,9 +166,9 @@ template LWAnimationChannelKey {
 					 , key.Motion.Scaling.Y
 					 , key.Motion.Scaling.Z
 				 );
-				z_keyframeMatrix.Add(formatted);
+				keyList.Add(formatted);
 			}
-			this.WriteLineArray(z_keyframeMatrix);
+			this.WriteLineArray(keyList);
 		}
 		this.WriteLineCloseBracket(footer);
 	}
@@ -181,7 +181,7 @@ template LWAnimationChannelKey {
 		this.WriteLine("2;");
 		this.WriteLine(item.MotionList.Length.ToString() + ";");
 		{
-			System.Collections.ArrayList z_keyframeMatrix = new System.Collections.ArrayList();
+			System.Collections.ArrayList keyList = new System.Collections.ArrayList();
 			foreach (XKeyFrameInfo key in item.MotionList)
 			{
 				string fmt = "{0};3;{1:e},{2:e},{3:e};;";
@@ -191,9 +191,9 @@ template LWAnimationChannelKey {
 						   , key.Motion.Translatation.Y
 						   , key.Motion.Translatation.Z
 					 );
-				z_keyframeMatrix.Add(formatted);
+				keyList.Add(formatted);
 			}
-			this.WriteLineArray(z_keyframeMatrix);
+			this.WriteLineArray(keyList);
 		}
 		this.WriteLineCloseBracket(footer);
 	}
